@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LevelMenuLabel : PooledObject
+{
+    [SerializeField]
+    private Text nameText;
+
+    [SerializeField]
+    private Image bg;
+
+    public void SetColor(Color newColor)
+    {
+        bg.color = newColor;
+        nameText.color = newColor == new Color(1,1,1) ? new Color(0,0,0) : new Color(1,1,1);
+    }
+
+	public void SetUIPosition(Vector3 pos)
+    {
+        transform.position = pos;
+    }
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+
+
+    public void SetName(string name)
+    {
+        nameText.text = name;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+public struct Command{
+	public Vector3 target;
+	public Type type;
+
+	public enum Type {
+		Primary, PrimaryNoCharge, PrimaryNoParry, PrimaryNoChargeNoParry, Secondary, Movement
+	}
+
+	public Command(Type type, Vector3 target) {
+		this.type = type;
+		this.target = target;
+	}
+}
