@@ -229,7 +229,7 @@ public class Main : MonoBehaviour
 
     public bool UnitHasEnemyInFront(ActionUnit caster, float distance, float sweep)
     {
-        if (caster.team == Team.Player)
+        if (caster.team == Unit.Team.Player)
         {
             foreach (Unit U in allEnemies)
             {

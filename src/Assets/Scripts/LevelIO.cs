@@ -234,7 +234,7 @@ public class LevelIO
         string[] paths = Directory.GetFiles(Application.persistentDataPath);
         foreach (string p in paths)
         {
-            string[] pathSplit = p.Split('\\');
+            string[] pathSplit = p.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             string name = pathSplit[pathSplit.Length - 1];
             if (name.Contains(".txt"))
             {

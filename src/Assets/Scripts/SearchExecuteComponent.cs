@@ -128,7 +128,7 @@ public class SearchExecuteComponent : AttackComponent
                             for (int i = 0; i < effects.Length; i++)
                             {
                                 effects[i].OnImpact(this.caster, target, currentFollowTargetPos, target.transform.position);
-                                if (CastingAction.result != ActionStage.Result.None)
+                                if (CastingAction.result != Action.Result.Normal)
                                 {
                                     return;
                                 }
@@ -156,7 +156,7 @@ public class SearchExecuteComponent : AttackComponent
                         for (int i = 0; i < effects.Length; i++)
                         {
                             effects[i].OnImpact(this.caster, target, currentFollowTargetPos, target.transform.position);
-                            if (CastingAction.result != ActionStage.Result.None)
+                            if (CastingAction.result != Action.Result.Normal)
                             {
                                 return;
                             }
@@ -174,7 +174,7 @@ public class SearchExecuteComponent : AttackComponent
                 for (int i = 0; i < effects.Length; i++)
                 {
                     effects[i].OnStay(timeDelta, this.caster, target, currentFollowTargetPos, target.transform.position);
-                    if (CastingAction.result != ActionStage.Result.None)
+                    if (CastingAction.result != Action.Result.Normal)
                     {
                         return;
                     }

@@ -263,9 +263,9 @@ public abstract class ActionUnit : Unit, IParryable, IGiveAIInfo, IActionEffectS
         if (SecondaryCombo != null)
             SecondaryCombo.Update(GetSecondaryInput());
         if (PrimaryChargedAction != null)
-            PrimaryChargedAction.Update();
+            PrimaryChargedAction.Update(true);
         if (SecondaryChargedCombo != null)
-            SecondaryChargedCombo.Update();
+            SecondaryChargedCombo.Update(true);
 
         if (CurrentAction != null && CurrentAction.result == Action.Result.Failed)
         {
@@ -273,7 +273,7 @@ public abstract class ActionUnit : Unit, IParryable, IGiveAIInfo, IActionEffectS
             AddInterrupt(new Interrupt("Panic", stunDamageDuration), Interrupt.panicPriority);
             ClearCurrentAction();
         }
-        else if (CurrentAction != null && CurrentAction.result != Action.Result.None)
+        else if (CurrentAction != null && CurrentAction.result != Action.Result.Normal)
         {
             CurrentAction.Cancel(true);
             CompleteAction();

@@ -84,29 +84,29 @@ public class Peach : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RectangularAttackSplatFull", 5),
             searchArea: new RectangularSearchArea(asparagusWidth, primaryLength),
-            useBeep: true,
-            overextendSplatDuration: 1,
-            alwaysShowSplat: true,
-            overshootDelay: 0
+            startSen: true,
+            searchPeriod: 1,
+            reset: true,
+            searchWaitTime: 0
         );
         SearchHoldComponent asparagusHoldComponent = new SearchHoldComponent(
-            attackComp: asparagusChannelComponent,
-            prolong: false
+            previousComponent: asparagusChannelComponent,
+            recycleOnFinish: false
         );
         SearchExecuteComponent asparagusReadyComponent = new SearchExecuteComponent(
-            attackComp: asparagusHoldComponent,
+            previousComponent: asparagusHoldComponent,
             effects: null,
-            targetTracker: null,
-            comboSize: 1,
-            executeInboundEffect: false,
+            targets: null,
+            advanceOnStart: 1,
+            recycleOnFinish: false,
             type: SearchExecuteComponent.Type.Fixed
         );
         SearchExecuteComponent asparagusExecuteComponent = new SearchExecuteComponent(
-            attackComp: asparagusReadyComponent,
+            previousComponent: asparagusReadyComponent,
             effects: new DamageEffect(new DamageEffect.Push(10f, DamageEffect.PushType.ActionFacing), 1),
-            targetTracker: null,
-            comboSize: 1,
-            executeInboundEffect: true,
+            targets: null,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
         AnimationTriggerComponent walkingComponent = new AnimationTriggerComponent(this, "Walk", false, parryDuration);
@@ -114,8 +114,8 @@ public class Peach : ActionUnit
         AnimationTriggerComponent readyAnimation = new AnimationTriggerComponent(this, "Ready", true);
         PrimaryAction = new Action(
             caster: this,
-            offsetAmount: primaryOffsetDist,
-            idleTime: 0,
+            offsetDist: primaryOffsetDist,
+            rotationAngleDegrees: 0,
             stages: new ActionStage[] {
                 new ActionStage(ActionStage.Type.Cooldown, primaryCooldown),
                 new ActionStage(
@@ -195,17 +195,17 @@ public class Peach : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("CircularAttackSplat", 5),
             searchArea: new CircularSearchArea(primaryComboSlamRadius),
-            useBeep: false,
-            overextendSplatDuration: 1,
-            alwaysShowSplat: true,
-            overshootDelay: 0
+            startSen: false,
+            searchPeriod: 1,
+            reset: true,
+            searchWaitTime: 0
         );
         SearchExecuteComponent slamExecuteComponent = new SearchExecuteComponent(
-            attackComp: slamChannelComponent,
+            previousComponent: slamChannelComponent,
             effects: new DamageEffect(new DamageEffect.Push(10f, DamageEffect.PushType.Radial), 1, DamageEffect.DamageVisualType.Knockup),
-            targetTracker: slamTargetTracker,
-            comboSize: 1,
-            executeInboundEffect: true,
+            targets: slamTargetTracker,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Fixed
         );
         AnimationTriggerComponent flipAnimation = new AnimationTriggerComponent(this, "Flip", true);
@@ -287,8 +287,8 @@ public class Peach : ActionUnit
         );
         SecondaryCombo = new Action(
             caster: this,
-            offsetAmount: primaryOffsetDist,
-            idleTime: 0,
+            offsetDist: primaryOffsetDist,
+            rotationAngleDegrees: 0,
             stages: new ActionStage[] {
                 new ActionStage(
                     type: ActionStage.Type.Execute,
@@ -337,8 +337,8 @@ public class Peach : ActionUnit
         AnimationTriggerComponent shoveAnimation = new AnimationTriggerComponent(this, "Shove", true);
         SecondaryAction = new Action(
             caster: this,
-            offsetAmount: primaryOffsetDist,
-            idleTime: 0,
+            offsetDist: primaryOffsetDist,
+            rotationAngleDegrees: 0,
             stages: new ActionStage[] {
                 new ActionStage(ActionStage.Type.Cooldown, secondaryCooldown),
                 new ActionStage(
@@ -358,17 +358,17 @@ public class Peach : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RadialAttackSplat180", 5),
             searchArea: new SectorSearchArea(primaryLength + 0.5f, Mathf.PI),
-            useBeep: true,
-            overextendSplatDuration: 1,
-            alwaysShowSplat: true,
-            overshootDelay: 0
+            startSen: true,
+            searchPeriod: 1,
+            reset: true,
+            searchWaitTime: 0
         );
         SearchExecuteComponent sweepExecuteComponent = new SearchExecuteComponent(
-            attackComp: sweepChannelComponent,
+            previousComponent: sweepChannelComponent,
             effects: sweepDamage,
-            targetTracker: null,
-            comboSize: 1,
-            executeInboundEffect: true,
+            targets: null,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
         AnimationTriggerComponent sweepAnimation = new AnimationTriggerComponent(this, "Sweep", true);

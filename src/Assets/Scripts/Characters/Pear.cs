@@ -47,20 +47,20 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RectangularAttackSplatDark", 5),
             searchArea: new RectangularSearchArea(attackWidth, attackLength),
-            useBeep: false,
-            overextendSplatDuration: 0.2f
+            startSen: false,
+            searchPeriod: 0.2f
         );
         SearchHoldComponent holdComponent = new SearchHoldComponent(
-            attackComp: primaryChannelComponent,
-            prolong: false
+            previousComponent: primaryChannelComponent,
+            recycleOnFinish: false
         );
         TargetTracker primaryTargetTracker = new TargetTracker(false, true);
         SearchExecuteComponent primaryWeakExecuteComponent = new SearchExecuteComponent(
-            attackComp: holdComponent,
-            effects: new DamageEffect(new DamageEffect.Push(0), 1, DamageEffect.DamageVisualType.Squish),
-            targetTracker: primaryTargetTracker,
-            comboSize: 1,
-            executeInboundEffect: true,
+            previousComponent: holdComponent,
+            effects: new DamageEffect(0, 1, DamageEffect.DamageVisualType.Squish),
+            targets: primaryTargetTracker,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
         //ChargedExecute
@@ -68,26 +68,26 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RectangularAttackSplat", 5),
             searchArea: new RectangularSearchArea(attackWidth, attackLength),
-            useBeep: true,
-            overextendSplatDuration: 1
+            startSen: true,
+            searchPeriod: 1
         );
         SearchHoldComponent holdComponentCharged = new SearchHoldComponent(
-            attackComp: primaryChannelChargedComponent,
-            prolong: false
+            previousComponent: primaryChannelChargedComponent,
+            recycleOnFinish: false
         );
         ConditionalTargetEffect primaryConditionalTargetEffect = new ConditionalTargetEffect(
-            noncondition: new DamageEffect(new DamageEffect.Push(0), 1),
-            condition: new DamageEffect(new DamageEffect.Push(0), 2, DamageEffect.DamageVisualType.Squish),
-            predicate: (source, target, abilityLocation, targetLocation) => {
+            B: new DamageEffect(0, 1),
+            A: new DamageEffect(0, 2, DamageEffect.DamageVisualType.Squish),
+            P: (source, target, abilityLocation, targetLocation) => {
                 return primaryTargetTracker.HasTarget((ActionComponent)primaryWeakExecuteComponent, target);
             }
         );
         ActionComponent primaryChargedExecuteComponent = new SearchExecuteComponent(
-            attackComp: holdComponentCharged,
+            previousComponent: holdComponentCharged,
             effects: primaryConditionalTargetEffect,
-            targetTracker: primaryTargetTracker,
-            comboSize: 1,
-            executeInboundEffect: true,
+            targets: primaryTargetTracker,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
         ActionComponent primaryScreenShakeComponent = new ScreenShakeComponent(new Vector3(0, -3.5f), 0.05f);
@@ -98,8 +98,8 @@ public class Pear : ActionUnit
         AnimationTriggerComponent primaryAttackComponent = new AnimationTriggerComponent(this, "Attack", true);
         PrimaryAction = new Action(
             caster: this,
-            offsetAmount: primaryOffsetDist * 5,
-            idleTime: 0,
+            offsetDist: primaryOffsetDist * 5,
+            rotationAngleDegrees: 0,
             stages: new ActionStage[] {
                 new ActionStage(ActionStage.Type.Cooldown, 0.85f),
                 new ActionStage(
@@ -152,12 +152,12 @@ public class Pear : ActionUnit
         MissileComponent[] missileEffects = new MissileComponent[]
         {
             new DelayedExplosionMissileComponent(
-                impactEffectPool: new ObjectPool<AnimatedEffect>("PearSecondaryMissileImpact", 5),
+                effectPool: new ObjectPool<AnimatedEffect>("PearSecondaryMissileImpact", 5),
                 damage: 0,
-                impactVelocity: 17,
-                velocityDelay: 0.05f,
-                searchArea: new CircularSearchArea(1.5f),
-                delayedActionEffects: false
+                push: 17,
+                explodeWaitTime: 0.05f,
+                search: new CircularSearchArea(1.5f),
+                canBeParried: false
             )
         };
         //Animate pear's hand rising as a launch windup
@@ -168,7 +168,7 @@ public class Pear : ActionUnit
             missileComponents: missileEffects,
             launchSpeed: secondaryMissileSpeed,
             launchDistance: 8f,
-            launchAngleOffset: 0
+            angleOffset: 0
         );
         //Move back component
         ActionComponent specialMove = new MoveComponent(
@@ -181,8 +181,8 @@ public class Pear : ActionUnit
         );
         SecondaryAction = new Action(
             caster: this,
-            offsetAmount: 0.9f,
-            idleTime: 0,
+            offsetDist: 0.9f,
+            rotationAngleDegrees: 0,
             stages: new ActionStage[] {
                 new ActionStage(
                     type: ActionStage.Type.Cooldown,
@@ -214,8 +214,8 @@ public class Pear : ActionUnit
         );
         PrimaryCombo = new Action(
             caster: this,
-            offsetAmount: primaryOffsetDist,
-            idleTime: 180,
+            offsetDist: primaryOffsetDist,
+            rotationAngleDegrees: 180,
             stages: new ActionStage[] {
                 new ActionStage(
                     type: ActionStage.Type.Execute,
@@ -234,18 +234,18 @@ public class Pear : ActionUnit
         SearchExecuteComponent sweepExecuteArea = new SearchExecuteComponent(
             caster: this,
             splatPool: new ObjectPool<Splat>("RadialAttackSplat180", 5),
-            searchArea: new SectorSearchArea(radius: sweepRadius, maxAngle: Mathf.PI),
-            comboSize: 0,
-            useChannelBeep: false,
-            executeInboundEffect: true,
+            searchArea: new SectorSearchArea(radius: sweepRadius, sweep: Mathf.PI),
+            advanceOnStart: 0,
+            follow: false,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Fixed
         );
         SearchExecuteComponent effectExecuteSearch = new SearchExecuteComponent(
-            attackComp: sweepExecuteArea,
-            effects: new DamageEffect(new DamageEffect.Push(20), 1),
-            targetTracker: null,
-            comboSize: 1,
-            executeInboundEffect: true,
+            previousComponent: sweepExecuteArea,
+            effects: new DamageEffect(20, 1),
+            targets: null,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
         PrimaryChargedAction = new Action(this, primaryChargedOffsetDist, 0, new ActionStage[] {
@@ -292,36 +292,36 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("CircularAttackSplat", 5),
             searchArea: new CircularSearchArea(secondaryComboRadius / 2),
-            useBeep: false,
-            overextendSplatDuration: 1,
-            alwaysShowSplat: false,
-            overshootDelay: 0
+            startSen: false,
+            searchPeriod: 1,
+            reset: false,
+            searchWaitTime: 0
         );
         SearchChannelComponent backFleeComponent = new SearchChannelComponent(
             caster: this,
             splatPool: new ObjectPool<Splat>("CircularAttackSplatDark", 5),
             searchArea: new CircularSearchArea(secondaryComboRadius),
-            useBeep: false,
-            overextendSplatDuration: 1,
-            alwaysShowSplat: false,
-            overshootDelay: 0
+            startSen: false,
+            searchPeriod: 1,
+            reset: false,
+            searchWaitTime: 0
         );
         //Make the effect for the execute search
         TargetTracker backFleeTargetTracker = new TargetTracker(true, true);
         ActionComponent backFlipExecute = new SearchExecuteComponent(
-            attackComp: backFlipComponent,
-            effects: new DamageEffect(new DamageEffect.Push(0), 2, DamageEffect.DamageVisualType.Squish),
-            targetTracker: backFleeTargetTracker,
-            comboSize: 1,
-            executeInboundEffect: true,
+            previousComponent: backFlipComponent,
+            effects: new DamageEffect(0, 2, DamageEffect.DamageVisualType.Squish),
+            targets: backFleeTargetTracker,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Fixed
         );
         ActionComponent backFleeExecute = new SearchExecuteComponent(
-            attackComp: backFleeComponent,
-            effects: new DamageEffect(new DamageEffect.Push(17), 1, DamageEffect.DamageVisualType.Knockup),
-            targetTracker: backFleeTargetTracker,
-            comboSize: 1,
-            executeInboundEffect: true,
+            previousComponent: backFleeComponent,
+            effects: new DamageEffect(17, 1, DamageEffect.DamageVisualType.Knockup),
+            targets: backFleeTargetTracker,
+            advanceOnStart: 1,
+            recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
         ActionComponent backFlipMoveComponent = new MoveComponent(
@@ -336,13 +336,13 @@ public class Pear : ActionUnit
         ActionComponent jumpComponent = new JumpComponent(this, 3);
         ActionComponent screenShakeComponent = new ScreenShakeComponent(new Vector3(0, -8));
         ActionComponent temporaryInvulnerabilityComponent = new AddInvulnerabilityComponent(this, secondaryComboJumpTime);
-        AnimationTriggerComponent backFlipAnimation = new AnimationTriggerComponent(this, "Jump", animateOnAbilityStart: true);
-        AnimationTriggerComponent backFleeAnimation = new AnimationTriggerComponent(this, "Jump", animateOnAbilityStart: false);
+        AnimationTriggerComponent backFlipAnimation = new AnimationTriggerComponent(this, "Jump", toggle: true);
+        AnimationTriggerComponent backFleeAnimation = new AnimationTriggerComponent(this, "Jump", toggle: false);
         AnimationTriggerComponent endBackflipAnimation = new AnimationTriggerComponent(this, "FinishJump", true, secondaryComboExecuteTime - 0.01f);
         SecondaryCombo = new Action(
             caster: this,
-            offsetAmount: secondaryComboOffsetDist,
-            idleTime: 0,
+            offsetDist: secondaryComboOffsetDist,
+            rotationAngleDegrees: 0,
             stages: new ActionStage[] {
                 new ActionStage(
                     type: ActionStage.Type.Execute,

@@ -9,7 +9,7 @@ public struct Command{
 		Primary, PrimaryNoCharge, PrimaryNoParry, PrimaryNoChargeNoParry, Secondary, Movement
 	}
 
-	public Command(Type type, Vector3 target) {
+	public Command(Type type, Vector3 target = default(Vector3)) {
 		this.type = type;
 		this.target = target;
 	}

@@ -49,7 +49,7 @@ public class Strawberry : ActionUnit
             new RectangularSearchArea(1f, primaryRange), true, 1f);
         SearchHoldComponent primaryHoldComponent = new SearchHoldComponent(primarySearchChannelComponent, true);
 
-        DamageEffect primaryDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing));
+        DamageEffect primaryDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing), 1);
         LaunchMissileComponent primaryLaunchMissileComponent = new LaunchMissileComponent(this, new ObjectPool<Missile>("CarrotMissile", 5),
             new MissileComponent[] { new EffectBasedMissileComponent(primaryDamageEffect) },
             primaryMissileSpeed, primaryRange, 0f, true, true, carrotTransform);
@@ -65,8 +65,8 @@ public class Strawberry : ActionUnit
         primaryDamageEffect.SetCastingAction(PrimaryAction);
 
         SearchExecuteComponent primaryChargedExecuteComponent = new SearchExecuteComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
-            new RectangularSearchArea(1f, primaryChargedRange), fixedOrientation: true);
-        DamageEffect primaryChargedDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing));
+            new RectangularSearchArea(1f, primaryChargedRange), follow: true);
+        DamageEffect primaryChargedDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing), 1);
         LaunchMissileComponent primaryChargedLaunchComponent = new LaunchMissileComponent(this, new ObjectPool<Missile>("CarrotMissile", 5),
             new MissileComponent[] { new EffectBasedMissileComponent(primaryChargedDamageEffect) },
             primaryChargedMissileSpeed, primaryChargedRange, 0f, true, true, carrotTransform);
@@ -142,7 +142,7 @@ public class Strawberry : ActionUnit
 
         SearchChannelComponent secondaryComboSearchChannelComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
             new RectangularSearchArea(1.5f, secondaryComboAttackLength), false, 1f, false, 0f);
-        ActionEffect secondaryComboDamageEffect = new DamageEffect(new DamageEffect.Push(20f, DamageEffect.PushType.ActionFacing));
+        ActionEffect secondaryComboDamageEffect = new DamageEffect(new DamageEffect.Push(20f, DamageEffect.PushType.ActionFacing), 1);
         ActionEffect secondaryComboAdvanceEffect = new TriggerEffect(TriggerEffect.Type.Impact, new AdvanceStageTrigger(this, true));
         SearchExecuteComponent secondaryComboExecuteComponent = new SearchExecuteComponent(secondaryComboSearchChannelComponent,
             new ActionEffect[] { secondaryComboDamageEffect, secondaryComboAdvanceEffect });
@@ -170,12 +170,12 @@ public class Strawberry : ActionUnit
 
 
         SearchExecuteComponent primaryChargedComboExecuteComponent = new SearchExecuteComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
-            new RectangularSearchArea(1f, primaryChargedRange), fixedOrientation: true);
+            new RectangularSearchArea(1f, primaryChargedRange), follow: true);
         SearchExecuteComponent secondaryClosedProngedExecuteComponent = new SearchExecuteComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
-            new RectangularSearchArea(1f, primaryChargedRange), fixedOrientation: true, angleOffset: 20);
+            new RectangularSearchArea(1f, primaryChargedRange), follow: true, rotationAngle: 20);
         SearchExecuteComponent secondaryOpenProngedChargedExecuteComponent = new SearchExecuteComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
-            new RectangularSearchArea(1f, primaryChargedRange), fixedOrientation: true, angleOffset: -20);
-        DamageEffect primaryChargedComboDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing));
+            new RectangularSearchArea(1f, primaryChargedRange), follow: true, rotationAngle: -20);
+        DamageEffect primaryChargedComboDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing), 1);
         LaunchMissileComponent primaryChargedComboLaunchComponent = new LaunchMissileComponent(this, new ObjectPool<Missile>("CarrotMissile", 5),
             new MissileComponent[] { new EffectBasedMissileComponent(primaryChargedComboDamageEffect) },
             primaryChargedMissileSpeed, primaryChargedRange, 0f, true, true, carrotTransform);

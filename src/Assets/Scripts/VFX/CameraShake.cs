@@ -31,5 +31,6 @@ public class CameraShake : MonoBehaviour
 
     public void AddForce(Vector3 force)
     {
+        velocity += force;
     }
 }

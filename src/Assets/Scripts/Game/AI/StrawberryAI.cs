@@ -38,12 +38,12 @@ public class StrawberryAI
                                                                  () => ScoreLibrary.AttackScore(caster, 0.5f, 0.125f),
                                                                  () => !caster.CanPrimaryCombo());
 
-        Strategy primaryRange = attackStrat + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryRange, carrotRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
+        Strategy primaryRange = attackStrat + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryRange, 0f, missileRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
 
         Strategy primaryAttack = primaryRange ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime));
         Strategy primaryAttackWithInterval = primaryAttack + (() => Main.player.PrimaryAction.GetTime(ActionStage.Type.Cooldown) > 0.5f || AIConditionLibrary.MinDistance(caster, 4f));
 
-        Strategy primaryRange2 = (attackStrat ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime))) + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryChargedRange, carrotRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
+        Strategy primaryRange2 = (attackStrat ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime))) + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryChargedRange, 0f, missileRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
 
         Strategy secondaryAttack2 = primaryRange2 ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime, true));
 
@@ -78,11 +78,11 @@ public class StrawberryAI
 
 
         Strategy stayAtRange = new Strategy("StayAtRangeMain", caster, status => CommandLibrary.StayAtRange(status, Strawberry.primaryRange),
-                                                                       status => ScoreLibrary.MoveToPlayerScore(status, maxScore: 0.4f, maxDist: 10f),
+                                                                       status => ScoreLibrary.MoveToPlayerScore(status, weight: 0.4f, targetValue: 10f),
                                                                        status => AIConditionLibrary.MaxDistance(caster, 4f));
 
         Strategy stayAtRange2 = new Strategy("StayAtRangeFurther", caster, status => CommandLibrary.StayAtRange(status, Strawberry.primaryChargedRange),
-                                                                            status => ScoreLibrary.MoveToPlayerScore(status, maxScore: 0.4f, maxDist: 12f),
+                                                                            status => ScoreLibrary.MoveToPlayerScore(status, weight: 0.4f, targetValue: 12f),
                                                                             status => AIConditionLibrary.MaxDistance(caster, 4f));
 
 

@@ -4,10 +4,10 @@ public class ScoreLibrary {
 	public static float WaitScore(AIStatus status, float middle, float range, float change){
 		return status.StochasticAdd("Wait", middle, Random.Range(-change, change), middle - range, middle + range);
 	}
-    public static float AttackScore(ActionUnit caster, float weight, float weightBonus = 0.125f){
+    public static float AttackScore(ActionUnit caster, float weight = 0.5f, float weightBonus = 0.125f){
 		return weight + (caster.PrimaryAction.CheckStageType(ActionStage.Type.Channel) ? weightBonus : 0);
 	}
-	public static float ConservativeAttackScore(ActionUnit caster, float weight){
+	public static float ConservativeAttackScore(ActionUnit caster, float weight = 0.5f){
 		if(caster.PrimaryAction.CheckStageType(ActionStage.Type.Channel))
 			return AttackScore(caster, weight);
 		if(Main.player.CanAttack())
@@ -19,19 +19,19 @@ public class ScoreLibrary {
 			return -1;
 		return AttackScore(caster, weight);
 	}
-	public static float AvoidDangerScore(Unit caster, float weight, float distance = 4, float leadTime = 0){
+	public static float AvoidDangerScore(Unit caster, float weight = 0.75f, float distance = 4, float leadTime = 0){
 		return Main.player.TimeToDanger() <= 0.1f + leadTime && Vector3.Distance(caster.transform.position, Main.player.Get2DPosition()) < distance ? weight : -1;
 	}
-	public static float AdvancedAvoidDangerScore(Unit caster, float weight, float distance = 4, float leadTime = 0){
+	public static float AdvancedAvoidDangerScore(Unit caster, float weight = 0.75f, float distance = 4, float leadTime = 0){
 		return Main.player.AdvancedTimeToDanger() <= 0.1f + leadTime && Vector3.Distance(caster.transform.position, Main.player.Get2DPosition()) < distance ? weight : -1;
 	}
 	private static float ParryScoreInternal(ActionUnit caster, float weight, float timeToDanger, float specialParryDuration){
 		return timeToDanger < (specialParryDuration > 0 ? specialParryDuration : caster.parryDuration / 100) && Vector3.Distance(caster.transform.position, Main.player.Get2DPosition()) < Main.player.DangerRange() ? weight : -1;
 	}
-	public static float ParryScore(ActionUnit caster, float weight, float specialParryDuration = -1){
+	public static float ParryScore(ActionUnit caster, float weight = 0.8f, float specialParryDuration = -1){
 		return ParryScoreInternal(caster, weight, Main.player.TimeToDanger(), specialParryDuration);
 	}
-	public static float AdvancedParryScore(ActionUnit caster, float weight, float specialParryDuration = -1){
+	public static float AdvancedParryScore(ActionUnit caster, float weight = 0.8f, float specialParryDuration = -1){
 		return ParryScoreInternal(caster, weight, Main.player.AdvancedTimeToDanger(), specialParryDuration);
 	}
 	public static float AlwaysHoldAttackScore(ActionUnit caster, float weight, float ratio = 1.0f)
@@ -51,11 +51,11 @@ public class ScoreLibrary {
 			) : -1;
 	}
 
-	public static float MoveToPlayerScore(AIStatus status, float weight, float targetValue = 8){
+	public static float MoveToPlayerScore(AIStatus status, float weight = 0.66f, float targetValue = 8){
 		return AIScore.Score(weight, 
 			new AIScoreEntry(CurveLibrary.Linear(Vector3.Distance(status.caster.Get2DPosition(), Main.player.Get2DPosition()), 0.25f, 1-(targetValue/4)), 1));
 	}
-	public static float StayAtRangeScore(AIStatus status, float weight){
+	public static float StayAtRangeScore(AIStatus status, float weight = 0.4f){
 		return AIScore.Score(weight, 
 			new AIScoreEntry(CurveLibrary.Linear(status.caster.TimeToDanger() - Main.player.TimeToDanger(), 3f, 0.1f), 1));
 	}

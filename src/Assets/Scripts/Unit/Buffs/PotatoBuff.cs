@@ -22,14 +22,14 @@ public class PotatoBuff : Buff
 
     public override void OnStackAdded()
     {
-        holder.CDR += CDR;
-        holder.SetActionHaste(holder.ActionHaste + actionHaste);
+        ((ActionUnit)holder).CDR += CDR;
+        ((ActionUnit)holder).SetActionHaste(((ActionUnit)holder).ActionHaste + actionHaste);
     }
 
     public override void OnStackRemoved()
     {
-        holder.CDR -= CDR;
-        holder.SetActionHaste(holder.ActionHaste - actionHaste);
+        ((ActionUnit)holder).CDR -= CDR;
+        ((ActionUnit)holder).SetActionHaste(((ActionUnit)holder).ActionHaste - actionHaste);
     }
     public override void OnFinish()
     {

@@ -15,8 +15,8 @@ public class Apple : ActionUnit
     {
         base.OnFirstTimeLoadForPlay();
 
-        primaryForwardMoveComponent = new MoveComponent(this, primaryTravelSpeed, primaryTravelTime, parryDuration, angleByMove: true, constantTime: true, backwards: false);
-        primaryBackMoveComponent = new MoveComponent(this, -primaryTravelSpeed / 3, primaryTravelTime, parryDuration, angleByMove: true, constantTime: true, backwards: false);
+        primaryForwardMoveComponent = new MoveComponent(this, primaryTravelSpeed, primaryTravelTime, parryDuration, lockFacing: true, carryMomentum: true, preventStacking: false);
+        primaryBackMoveComponent = new MoveComponent(this, -primaryTravelSpeed / 3, primaryTravelTime, parryDuration, lockFacing: true, carryMomentum: true, preventStacking: false);
 
         primaryMoveComponent = new ConditionalComponent(this, primaryBackMoveComponent, primaryForwardMoveComponent,
             caster => Main.instance.UnitHasEnemyInFront(caster, 1.75f, Mathf.Deg2Rad * 60));
@@ -25,7 +25,7 @@ public class Apple : ActionUnit
         AnimationTriggerComponent idleAnimation = new AnimationTriggerComponent(this, "Idle", false, primaryTravelTime);
         SearchChannelComponent searchChannelComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("AppleAttackSplat"), new SectorSearchArea(attackRadius, Mathf.Deg2Rad * degs), startSen: true, searchPeriod: 1f, reset: true);
         SearchHoldComponent searchHoldComponent = new SearchHoldComponent(searchChannelComponent, false);
-        SearchExecuteComponent executeComponent = new SearchExecuteComponent(searchHoldComponent, null, searchHostsHits: false, type: SearchExecuteComponent.Type.Fixed);
+        SearchExecuteComponent executeComponent = new SearchExecuteComponent(searchHoldComponent, null, recycleOnFinish: false, type: SearchExecuteComponent.Type.Fixed);
         AnimationTriggerComponent readyAnimation = new AnimationTriggerComponent(this, "Ready", toggle: true);
         
         SearchExecuteComponent attackComponent = new SearchExecuteComponent(executeComponent,
@@ -67,7 +67,7 @@ public class Apple : ActionUnit
         ActionComponent primaryChargeReadyAnimation = new AnimationTriggerComponent(this, "ChargedReady", toggle: true);
         AttackComponent primaryChargedSearchComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("AppleKnockupSplat"), new SectorSearchArea(chargedAttackRadius, Mathf.Deg2Rad * chargedDegs), startSen: false, searchPeriod: 1f, reset: true, searchWaitTime: 10.75f);
         ActionComponent primaryChargedAttackComponent = new SearchExecuteComponent(primaryChargedSearchComponent, new DamageEffect(0, 1, DamageEffect.DamageVisualType.Knockup),
-            attacksPerTarget: 5);
+            advanceOnStart: 5);
         PrimaryChargedAction = new Action(
             caster: this,
             offsetDist: primaryOffsetDist,
@@ -86,7 +86,7 @@ public class Apple : ActionUnit
         SecondaryAction = new Action(
             caster: this,
             offsetDist: 0,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Cooldown, 5.5f),
             new ActionStage(ActionStage.Type.Execute, secondaryMoveTime, new ActionComponent[] { secondaryMoveComponent, invulnComponent, rollAnimation, rollAnimationBack, disableComponent })
@@ -106,14 +106,14 @@ public class Apple : ActionUnit
 
         SearchExecuteComponent stabAttackSearch = new SearchExecuteComponent(stabChannelSearch,
             new ActionEffect[] { magnetEffect, pushOutEffect, stabDamageEffect },
-            searchHostsHits: false);
+            recycleOnFinish: false);
 
         SearchExecuteComponent stabPresearch = new SearchExecuteComponent(stabAttackSearch, magnetEffect,
-            attacksPerTarget: 0, searchHostsHits: false, type: SearchExecuteComponent.Type.Fixed);
+            advanceOnStart: 0, recycleOnFinish: false, type: SearchExecuteComponent.Type.Fixed);
 
         SearchExecuteComponent stabReverseSearch = new SearchExecuteComponent(stabPresearch,
             new ActionEffect[] { magnetEffect, pushInEffect, stunEffect, stabDamageEffect },
-            attacksPerTarget:0, searchHostsHits: true, type: SearchExecuteComponent.Type.Reverse);
+            advanceOnStart:0, recycleOnFinish: true, type: SearchExecuteComponent.Type.Reverse);
 
         
         ActionComponent stabAnimation = new AnimationTriggerComponent(this, "Stab", toggle: true);
@@ -121,7 +121,7 @@ public class Apple : ActionUnit
         SecondaryCombo = new Action(
             caster: this,
             offsetDist: secondaryComboOffsetDist,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Execute, secondaryComboWaitTime, new ActionComponent[] { stabChannelSearch, stabAnimation }),
             new ActionStage(ActionStage.Type.Execute, secondaryComboExecuteSubTime, new ActionComponent[] { stabAttackSearch, 
@@ -132,16 +132,16 @@ public class Apple : ActionUnit
             );
 
         SearchExecuteComponent windmillAttackSearch = new SearchExecuteComponent(this,
-            poolName: new ObjectPool<Splat>("RectangularAttackSplat"),
+            splatPool: new ObjectPool<Splat>("RectangularAttackSplat"),
             searchArea: new RectangularSearchArea(2.5f, 6),
             effects: new DamageEffect(new DamageEffect.Push(26, DamageEffect.PushType.ActionFacing), 0, DamageEffect.DamageVisualType.None),
-            attacksPerTarget: 3);
+            advanceOnStart: 3);
         ActionComponent windmillAnimation = new AnimationTriggerComponent(this, "Windmill", toggle: true);
         
         SecondaryChargedCombo = new Action(
             caster: this,
             offsetDist: -0.5f,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Execute, secondaryChargedComboTime, new ActionComponent[] { windmillAttackSearch, windmillAnimation })
             );
@@ -202,7 +202,7 @@ public class Apple : ActionUnit
         animations.SetAnimationTime("AttackSpeed", primaryAttackTime / ActionHaste);
 
         animations.SetAnimationTime("RollSpeed", secondaryMoveTime / ActionHaste);
-        animations.SetAnimationTime("RollSpeed", secondaryMoveTime / ActionHaste, loop: false);
+        animations.SetAnimationTime("RollSpeed", secondaryMoveTime / ActionHaste, arms: false);
 
         animations.SetAnimationTime("StabChannelSpeed", secondaryComboWaitTime / ActionHaste);
         animations.SetAnimationTime("StabOutSpeed", secondaryComboExecuteSubTime / ActionHaste);

@@ -22,8 +22,8 @@ public class Blueberry : ActionUnit
         potatoPool = new ObjectPool<Unit>("Potato", 1);
         buffPotatoPool = new ObjectPool<BuffPotato>("BuffPotato");
 
-        primaryForwardMoveComponent = new MoveComponent(this, primaryTravelDistance / primaryTravelTime, primaryTravelTime, parryDuration, angleByMove: true, constantTime: true);
-        primaryBackMoveComponent = new MoveComponent(this, -primaryTravelDistance / primaryTravelTime / 3, primaryTravelTime, parryDuration, angleByMove: true, constantTime: true);
+        primaryForwardMoveComponent = new MoveComponent(this, primaryTravelDistance / primaryTravelTime, primaryTravelTime, parryDuration, lockFacing: true, carryMomentum: true);
+        primaryBackMoveComponent = new MoveComponent(this, -primaryTravelDistance / primaryTravelTime / 3, primaryTravelTime, parryDuration, lockFacing: true, carryMomentum: true);
 
         primaryMoveComponent = new ConditionalComponent(this, primaryBackMoveComponent, primaryForwardMoveComponent,
             caster => Main.instance.UnitHasEnemyInFront(caster, 0.25f, Mathf.Deg2Rad * 60));
@@ -53,7 +53,7 @@ public class Blueberry : ActionUnit
         PrimaryAction = new Action(
             caster: this,
             offsetDist: primaryOffsetDist,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Cooldown, primaryCooldown),
             new ActionStage(ActionStage.Type.Channel, primaryChannelTime, new ActionComponent[] { primaryAnimation, primaryForwardMoveComponent, walkAnimation, idleAnimation, searchChannelComponent }),
@@ -85,7 +85,7 @@ public class Blueberry : ActionUnit
         PrimaryChargedAction = new Action(
             caster: this,
             offsetDist: primaryOffsetDist,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Execute, primaryChargedChannelTime, new ActionComponent[] { primaryChargedSearchComponent, primaryChargedAnimation }) +
             (new ActionStage(ActionStage.Type.Execute, primaryChargedAttackTime, new ActionComponent[] { primaryChargedExecuteComponent, primaryChargedAttackMoveComponent, primaryChargedWalkAnimation, primaryChargedIdleAnimation }, true) +
@@ -109,7 +109,7 @@ public class Blueberry : ActionUnit
         SecondaryAction = new Action(
             caster: this,
             offsetDist: 0,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Cooldown, secondaryCooldown),
             new ActionStage(ActionStage.Type.Execute, secondaryExecuteTime, new ActionComponent[] { buffTrigger, meditateAnimation, meditateAnimationBack })
@@ -120,7 +120,7 @@ public class Blueberry : ActionUnit
             new ObjectPool<Splat>("RectangularAttackSplat"),
             new RectangularSearchArea(width: primaryWidth, length: primaryLength),
             new DamageEffect(new DamageEffect.Push(17, DamageEffect.PushType.ActionFacing), 1, DamageEffect.DamageVisualType.None),
-            attacksPerTarget: 3);
+            advanceOnStart: 3);
         ActionComponent teleporAnimation = new AnimationTriggerComponent(this, "Teleport");
         ActionComponent teleportFromAnimation = new AnimationTriggerComponent(this, "Teleport", true);
         ActionComponent disableComponent = new DisablePivotsComponent(this, 10000);
@@ -134,7 +134,7 @@ public class Blueberry : ActionUnit
         PrimaryCombo = new Action(
             caster: this,
             offsetDist: primaryOffsetDist,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Execute, primaryComboTeleportTime, new ActionComponent[] { teleportComponent, teleporAnimation, disableComponent }),
             new ActionStage(ActionStage.Type.Execute, primaryAttackTime, new ActionComponent[] { executeSearchComponent, teleportFromAnimation, destroyEffect })
@@ -143,7 +143,7 @@ public class Blueberry : ActionUnit
         
 
         AnimationTriggerComponent potatoAnimation = new AnimationTriggerComponent(this, "Potato", toggle: true);
-        potatoSpawnComponent = new SpawnUnitComponent(this, potatoPool, isRelative: true);
+        potatoSpawnComponent = new SpawnUnitComponent(this, potatoPool, neutral: true);
 
         TargetTracker secondaryComboTracker = new TargetTracker(true, true);
         TriggerComponent trackPotato = new TriggerComponent(TriggerComponent.Type.Start, new DelegateTrigger(() => {
@@ -151,25 +151,25 @@ public class Blueberry : ActionUnit
         }));
 
         SearchExecuteComponent searchExecutePotato = new SearchExecuteComponent(this,
-            poolName: new ObjectPool<Splat>("CircularAttackSplat"),
+            splatPool: new ObjectPool<Splat>("CircularAttackSplat"),
             searchArea: new CircularSearchArea(secondaryComboRadius),
             effects: new DamageEffect(new DamageEffect.Push(15, DamageEffect.PushType.Radial), 0, DamageEffect.DamageVisualType.Knockup),
-            targetTracker: secondaryComboTracker,
-            attacksPerTarget: 3);
+            targets: secondaryComboTracker,
+            advanceOnStart: 3);
         
         SecondaryCombo = new Action(
             caster: this,
             offsetDist: secondaryComboOffsetDist,
-            startDir: 0,
+            rotationAngleDegrees: 0,
 
             new ActionStage(ActionStage.Type.Execute, secondaryComboTime, new ActionComponent[] { potatoSpawnComponent, potatoAnimation, trackPotato, searchExecutePotato })
             );
 
         SearchExecuteComponent windmillAttackSearch = new SearchExecuteComponent(this,
-        poolName: new ObjectPool<Splat>("RadialAttackSplat180"),
+        splatPool: new ObjectPool<Splat>("RadialAttackSplat180"),
         searchArea: new SectorSearchArea(secondaryChargedComboRadius, Mathf.PI),
         effects: new DamageEffect(new DamageEffect.Push(15, DamageEffect.PushType.Radial), 1, DamageEffect.DamageVisualType.None),
-        attacksPerTarget: 3);
+        advanceOnStart: 3);
 
         ActionComponent kickAnimation = new AnimationTriggerComponent(this, "Kick", toggle: true);
         ActionComponent kickAnimationBack = new AnimationTriggerComponent(this, "Kick");
@@ -178,7 +178,7 @@ public class Blueberry : ActionUnit
         SecondaryChargedCombo = new Action(
             caster: this,
             offsetDist: primaryOffsetDist,
-            startDir: 180,
+            rotationAngleDegrees: 180,
 
             new ActionStage(ActionStage.Type.Execute, secondaryChargedComboTime, new ActionComponent[] { windmillAttackSearch, kickAnimation,
             kickAnimationBack, disablePivotsComponent2 })
@@ -230,19 +230,19 @@ public class Blueberry : ActionUnit
         animations.SetAnimationTime("AttackSpeed", primaryAttackTime / ActionHaste);
 
         animations.SetAnimationTime("MeditateSpeed", secondaryExecuteTime / ActionHaste);
-        animations.SetAnimationTime("MeditateSpeed", secondaryExecuteTime / ActionHaste, loop: false);
+        animations.SetAnimationTime("MeditateSpeed", secondaryExecuteTime / ActionHaste, arms: false);
         animations.SetAnimationTime("PotatoSpeed", secondaryComboTime / ActionHaste);
 
         animations.SetAnimationTime("FlipChannelSpeed", primaryChargedChannelTime / ActionHaste);
         animations.SetAnimationTime("FlipExecuteSpeed", primaryChargedAttackTime / ActionHaste);
         animations.SetAnimationTime("FlipSpeed", primaryChargedJumpTime / ActionHaste);
-        animations.SetAnimationTime("FlipSpeed", primaryChargedJumpTime / ActionHaste, loop: false);
+        animations.SetAnimationTime("FlipSpeed", primaryChargedJumpTime / ActionHaste, arms: false);
 
         animations.SetAnimationTime("KickSpeed", secondaryComboTime / ActionHaste);
-        animations.SetAnimationTime("KickSpeed", secondaryComboTime / ActionHaste, loop: false);
+        animations.SetAnimationTime("KickSpeed", secondaryComboTime / ActionHaste, arms: false);
 
         animations.SetAnimationTime("TeleportSpeed", primaryAttackTime / ActionHaste);
-        animations.SetAnimationTime("TeleportSpeed", primaryComboTeleportTime / ActionHaste, loop: false);
+        animations.SetAnimationTime("TeleportSpeed", primaryComboTeleportTime / ActionHaste, arms: false);
 
     }
 

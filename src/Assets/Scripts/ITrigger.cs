@@ -1,0 +1,4 @@
+public interface ITrigger
+{
+    void Trigger();
+}

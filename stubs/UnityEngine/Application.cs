@@ -1,0 +1,29 @@
+// Stand-in for the Unity engine: Application (the save folder, which tests may set).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        private static string dataPath;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (dataPath == null)
+                {
+                    string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                    persistentDataPath = string.IsNullOrEmpty(local) ? Directory.GetCurrentDirectory() : Path.Combine(local, "FruitBrawler");
+                }
+                return dataPath;
+            }
+            set
+            {
+                Directory.CreateDirectory(value);
+                dataPath = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine: Vector3Int.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector3Int : IEquatable<Vector3Int>
+    {
+        public int x;
+        public int y;
+        public int z;
+
+        public Vector3Int(int x, int y, int z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public static Vector3Int zero => new Vector3Int(0, 0, 0);
+        public static Vector3Int up => new Vector3Int(0, 1, 0);
+
+        public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3Int operator *(Vector3Int a, int d) => new Vector3Int(a.x * d, a.y * d, a.z * d);
+        public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
+        public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
+
+        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
+
+        public bool Equals(Vector3Int other) => this == other;
+        public override bool Equals(object other) => other is Vector3Int v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => "(" + x + ", " + y + ", " + z + ")";
+    }
+}
