@@ -59,7 +59,7 @@ public class UIStart
         StartKit.Button("MenuButton", l, new Vector3(960, 300, 0), "Menu", () => LevelMenu.instance.UnloadAndSwitchToLastMenu());
 
         // Shown over the highlighted enemy while the player can transfer; hides itself once awake.
-        GameObject transferTarget = StartKit.Child("PlayerTransferTarget", c, Vector3.zero);
+        GameObject transferTarget = StartKit.Child("PlayerTransferTarget", gameUI.transform, Vector3.zero);
         Image targetImage = transferTarget.AddComponent<Image>();
         targetImage.sprite = blank;
         targetImage.enabled = false;

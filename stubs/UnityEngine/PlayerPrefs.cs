@@ -10,7 +10,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static string loadedFrom;
 
-        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.dat");
 
         // Each line: key, a tab, value.
         private static void Load()

@@ -255,7 +255,7 @@ public class Pathing : MonoBehaviour
 
         if (Input.GetMouseButtonDown(2))
         {
-            GetPath(Main.player.transform.position, InputLibrary.GameplayMouseGroundPosition(), Main.player.GetCollisionAgent().GetColliderRadius(), null, true);
+            GetPath(Main.player.transform.position, InputLibrary.GameplayMouseGroundPosition(), Main.player.GetCollisionAgent().GetColliderRadius(), null, highlight: true);
         }
     }
 
