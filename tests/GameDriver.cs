@@ -21,9 +21,19 @@ public static class GameDriver
 
     public static void Start()
     {
+        StartWithCustomLevel(null, null);
+    }
+
+    // Starts as Start() does, with a custom level already in the save folder (as the editor would have saved it).
+    public static void StartWithCustomLevel(string name, string text)
+    {
         Engine.Reset();
         ResetStatics();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "fruit-tests", Guid.NewGuid().ToString("N"));
+        if (name != null)
+        {
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, name + ".txt"), text);
+        }
         Errors = new StringWriter();
         Console.SetError(Errors);
         GameStart.Build();
@@ -31,7 +41,7 @@ public static class GameDriver
     }
 
     // A fresh process would start with the game's statics at their first values; so does each test. Collections
-    // start empty, so they are made anew; other values are kept as they were first read.
+    // start empty, so they are emptied (keeping their comparers); other values are kept as they were first read.
     static List<(FieldInfo field, object value)> firstStatics;
 
     static void ResetStatics()
@@ -44,7 +54,11 @@ public static class GameDriver
         }
         foreach ((FieldInfo field, object value) in firstStatics)
         {
-            field.SetValue(null, value is IEnumerable && !(value is string) && !(value is Array) ? Activator.CreateInstance(value.GetType()) : value);
+            if (value is IEnumerable && !(value is string) && !(value is Array))
+            {
+                value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(value, null);
+            }
+            field.SetValue(null, value);
         }
     }
 

@@ -81,11 +81,11 @@ public class PrefabStart
             "bonked you", "rolled over you", "slammed you", "skewered you", "uppercut you", "windmilled you");
         BuildFruit<Blueberry>("Blueberry", new Color(0.2f, 0.3f, 0.9f), 5, true, 0.1f, true,
             "smacked you", "meditated at you", "teleported into you", "potatoed you", "flipped over you", "kicked you");
-        Strawberry strawberry = BuildFruit<Strawberry>("Strawberry", new Color(0.9f, 0.2f, 0.4f), 4, false, 0, false,
+        Strawberry strawberry = BuildFruit<Strawberry>("Strawberry", new Color(0.9f, 0.2f, 0.4f), 4, true, 0.1f, false,
             "carroted you", "grappled you", "leapt on you", "jumped on you", "sniped you", "barraged you");
-        Peach peach = BuildFruit<Peach>("Peach", new Color(1f, 0.7f, 0.5f), 5, false, 0, true,
+        Peach peach = BuildFruit<Peach>("Peach", new Color(1f, 0.7f, 0.5f), 5, true, 0.1f, true,
             "swatted you", "threw asparagus at you", "countered you", "flipped you", "swept you", "speared you");
-        BuildFruit<Pear>("Pear", new Color(0.7f, 0.85f, 0.3f), 5, false, 0, true,
+        BuildFruit<Pear>("Pear", new Color(0.7f, 0.85f, 0.3f), 5, true, 0.1f, true,
             "swept you", "fired at you", "spun into you", "ate your missile", "launched at you", "swept you away");
         BuildStrawberryParts(strawberry, carrot);
         BuildPeachParts(peach);

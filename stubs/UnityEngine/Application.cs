@@ -14,7 +14,7 @@ namespace UnityEngine
             {
                 if (dataPath == null)
                 {
-                    string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                    string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
                     persistentDataPath = string.IsNullOrEmpty(local) ? Directory.GetCurrentDirectory() : Path.Combine(local, "FruitBrawler");
                 }
                 return dataPath;

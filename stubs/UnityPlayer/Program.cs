@@ -13,6 +13,7 @@ public static class Program
 {
     const float frame = 1f / 60f;
     static Vector3? aimPoint;
+    static string aimUnit;
 
     public static int Main(string[] args)
     {
@@ -55,8 +56,12 @@ public static class Program
                 Hold(held => Input.SetMouseButton(int.Parse(words[1]), held), words);
                 break;
             case "aim":
-                aimPoint = new Vector3(Number(words[1]), 0, Number(words[2]));
+                aimUnit = words.Length == 2 ? words[1] : null;
+                aimPoint = aimUnit == null ? new Vector3(Number(words[1]), 0, Number(words[2])) : (Vector3?)null;
                 Run(frame);
+                break;
+            case "drag":
+                Drag(int.Parse(words[1]), new Vector3(Number(words[2]), Number(words[3]), 0));
                 break;
             case "scroll":
                 Input.mouseScrollDelta = new Vector2(0, Number(words[1]));
@@ -78,7 +83,7 @@ public static class Program
                 Screen();
                 break;
             default:
-                Console.WriteLine("! unknown command " + words[0] + " (wait, key, mouse, aim, scroll, click, type, choose, screen)");
+                Console.WriteLine("! unknown command " + words[0] + " (wait, key, mouse, aim, drag, scroll, click, type, choose, screen)");
                 break;
         }
     }
@@ -92,6 +97,19 @@ public static class Program
         Run(frame);
     }
 
+    // Holds a mouse button while the mouse moves by a screen offset (pixels), then releases it; the mouse stays there.
+    static void Drag(int button, Vector3 offset)
+    {
+        aimPoint = null;
+        aimUnit = null;
+        Input.SetMouseButton(button, true);
+        Run(frame);
+        Input.mousePosition += offset;
+        Run(frame);
+        Input.SetMouseButton(button, false);
+        Run(frame);
+    }
+
     static float Number(string word)
     {
         return float.Parse(word, CultureInfo.InvariantCulture);
@@ -101,6 +119,11 @@ public static class Program
     {
         for (float t = 0; t < seconds - frame / 2; t += frame)
         {
+            ActionUnit target = aimUnit == null ? null : global::Main.allEnemies.FirstOrDefault(u => u.gameObject.name == aimUnit);
+            if (target != null)
+            {
+                aimPoint = target.transform.position;
+            }
             if (aimPoint.HasValue && Camera.main != null)
             {
                 Input.mousePosition = Camera.main.WorldToScreenPoint(aimPoint.Value);
@@ -119,6 +142,13 @@ public static class Program
         return found;
     }
 
+    // The medal a text is coloured with (a level label by its background), as the level timer's colours.
+    static string Medal(Text text)
+    {
+        Color c = text.transform.parent.GetComponent<LevelMenuLabel>() != null ? text.transform.parent.GetComponent<Image>().color : text.color;
+        return c == LevelTimer.goldTimeColor ? " (gold)" : c == LevelTimer.silverTimeColor ? " (silver)" : c == LevelTimer.bronzeTimeColor ? " (bronze)" : "";
+    }
+
     static void Screen()
     {
         Console.WriteLine("== screen, time " + Time.time.ToString("F1", CultureInfo.InvariantCulture));
@@ -127,7 +157,7 @@ public static class Program
             Console.WriteLine("page " + page.gameObject.name);
             foreach (Text text in page.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
             {
-                Console.WriteLine("  text " + text.gameObject.name + ": " + text.text);
+                Console.WriteLine("  text " + text.gameObject.name + ": " + text.text + Medal(text));
             }
             foreach (Component c in page.GetComponentsInChildren<Component>().Where(c => c is Button || c is InputField || c is Dropdown))
             {
@@ -137,8 +167,14 @@ public static class Program
             foreach (SelectableList list in page.GetComponentsInChildren<SelectableList>())
             {
                 Selectable selected = list.GetSelected();
-                Console.WriteLine("  selected " + (selected is Level level ? level.name : selected?.ToString() ?? "none"));
+                Console.WriteLine("  selected " + (selected is Level level ? level.name : selected is LevelEditorPrefabUI block ? block.blockName : selected?.ToString() ?? "none"));
             }
+        }
+        // Shown outside the pages: the one-player error page.
+        HashSet<Text> pageTexts = global::Main.canvas.GetComponentsInChildren<UIPage>().SelectMany(p => p.GetComponentsInChildren<Text>()).ToHashSet();
+        foreach (Text text in global::Main.canvas.GetComponentsInChildren<Text>().Where(t => !pageTexts.Contains(t) && !string.IsNullOrEmpty(t.text)))
+        {
+            Console.WriteLine("text " + text.gameObject.name + ": " + text.text);
         }
         if (global::Main.ingame)
         {
