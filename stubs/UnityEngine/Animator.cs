@@ -88,7 +88,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { m_NormalizedTime = (Time.time - stateStartTime) / clipLength, m_Length = clipLength };
+            return new AnimatorStateInfo { m_NormalizedTime = (Time.time - stateStartTime) / clipLength };
         }
 
         public bool IsInTransition(int layerIndex)

@@ -4,17 +4,11 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal float m_NormalizedTime;
-        internal float m_Length;
 
         // Clip lengths played since the state began: 1 when the clip has played once.
         public float normalizedTime
         {
             get { return m_NormalizedTime; }
-        }
-
-        public float length
-        {
-            get { return m_Length; }
         }
     }
 }

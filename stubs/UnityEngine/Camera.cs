@@ -8,8 +8,9 @@ namespace UnityEngine
     {
         static readonly List<Camera> all = new List<Camera>();
 
-        [SerializeField] private float m_FieldOfView = 60f;
-        [SerializeField] private float m_NearClipPlane = 0.3f;
+        // Vertical field of view in degrees.
+        const float fieldOfView = 60f;
+        const float nearClipPlane = 0.3f;
 
         public Camera()
         {
@@ -34,13 +35,6 @@ namespace UnityEngine
             }
         }
 
-        // Vertical field of view in degrees.
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         public int pixelWidth
         {
             get { return 1920; }
@@ -53,7 +47,7 @@ namespace UnityEngine
 
         float TanHalfFov
         {
-            get { return (float)Math.Tan(m_FieldOfView * Math.PI / 360.0); }
+            get { return (float)Math.Tan(fieldOfView * Math.PI / 360.0); }
         }
 
         float Aspect
@@ -82,7 +76,7 @@ namespace UnityEngine
         {
             float x = (pos.x / pixelWidth * 2 - 1) * TanHalfFov * Aspect;
             float y = (pos.y / pixelHeight * 2 - 1) * TanHalfFov;
-            Vector3 onNearPlane = transform.rotation * new Vector3(x * m_NearClipPlane, y * m_NearClipPlane, m_NearClipPlane);
+            Vector3 onNearPlane = transform.rotation * new Vector3(x * nearClipPlane, y * nearClipPlane, nearClipPlane);
             return new Ray(transform.position + onNearPlane, onNearPlane.normalized);
         }
     }

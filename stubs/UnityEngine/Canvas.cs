@@ -3,12 +3,10 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        [SerializeField] private float m_ScaleFactor = 1f;
-
+        // No canvas scaler: UI units are pixels.
         public float scaleFactor
         {
-            get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value; }
+            get { return 1f; }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         private const int MaxDepth = 10;
 
-        internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original)
         {
             if (!original)
             {
@@ -34,16 +34,7 @@ namespace UnityEngine
                 }
             }
             copy.name = root.name + "(Clone)";
-            if (parent != null)
-            {
-                copy.transform.SetParentInternal(parent, false);
-            }
-            if (placed)
-            {
-                copy.transform.position = position;
-                copy.transform.rotation = rotation;
-            }
-            else if (parent == null && root.transform.parent != null)
+            if (root.transform.parent != null)
             {
                 copy.transform.position = root.transform.position;
                 copy.transform.rotation = root.transform.rotation;

@@ -10,19 +10,12 @@ namespace UnityEngine
         static int nextId;
         internal readonly int id;
 
-        [SerializeField] private bool m_Enabled = true;
         [SerializeField] private bool m_IsTrigger;
 
         protected Collider()
         {
             id = ++nextId;
             all.Add(this);
-        }
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
         }
 
         public bool isTrigger

@@ -20,7 +20,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
         // Runs one frame, at real-time pace: first waits until deltaTime seconds have passed since the last frame ended.
-        public static void Frame(float deltaTime = 1f / 60f)
+        public static void Frame(float deltaTime)
         {
             if (lastFrameEnd >= 0)
             {
@@ -136,13 +136,13 @@ namespace UnityEngine
             Invoke(b, "Awake");
         }
 
-        // Calls the named message method if the behaviour has one (any visibility); false if it has none.
-        internal static bool Invoke(MonoBehaviour b, string methodName, object argument = null)
+        // Calls the named message method if the behaviour has one (any visibility).
+        internal static void Invoke(MonoBehaviour b, string methodName, object argument = null)
         {
             MethodInfo method = FindMethod(b.GetType(), methodName, argument?.GetType());
             if (method == null)
             {
-                return false;
+                return;
             }
             try
             {
@@ -152,7 +152,6 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException ?? e);
             }
-            return true;
         }
 
         private static MethodInfo FindMethod(Type type, string methodName, Type argumentType)

@@ -16,15 +16,5 @@ namespace UnityEngine
         {
             values[name] = value;
         }
-
-        public Texture GetTexture(string name)
-        {
-            return values.TryGetValue(name, out object v) ? v as Texture : null;
-        }
-
-        public float GetFloat(string name)
-        {
-            return values.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        }
     }
 }

@@ -17,14 +17,14 @@ namespace UnityEngine
         static HashSet<long> triggerPairs = new HashSet<long>();
         static Collider mouseOver;
 
-        // Colliders that take part: not destroyed, enabled, on an active object, in the layer mask.
+        // Colliders that take part: not destroyed, on an active object, in the layer mask.
         static List<Collider> Candidates(int layerMask)
         {
             Collider.all.RemoveAll(c => !c);
             List<Collider> list = new List<Collider>();
             foreach (Collider c in Collider.all)
             {
-                if (c.enabled && c.gameObject.activeInHierarchy && ((1 << c.gameObject.layer) & layerMask) != 0)
+                if (c.gameObject.activeInHierarchy && ((1 << c.gameObject.layer) & layerMask) != 0)
                 {
                     list.Add(c);
                 }
@@ -44,7 +44,7 @@ namespace UnityEngine
             return n;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             return SphereOverlaps(position, radius, layerMask).ToArray();
         }
@@ -67,7 +67,7 @@ namespace UnityEngine
             return found;
         }
 
-        public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask = DefaultRaycastLayers)
+        public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask)
         {
             List<Collider> found = new List<Collider>();
             foreach (Collider c in Candidates(layerMask))
@@ -160,7 +160,6 @@ namespace UnityEngine
             }
             hit.m_Collider = c;
             hit.m_Distance = t;
-            hit.m_Point = c.ClosestWorldPoint(origin + dir * t);
             return true;
         }
 
@@ -274,7 +273,7 @@ namespace UnityEngine
 
         static bool StillActive(Collider c)
         {
-            return c && c.enabled && c.gameObject.activeInHierarchy;
+            return c && c.gameObject.activeInHierarchy;
         }
 
         // Called by the frame loop: OnMouseEnter() when the first collider under the mouse (ray from Camera.main) becomes another one.

@@ -41,10 +41,10 @@ namespace UnityEngine
             return values.ContainsKey(key);
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key)
         {
             Load();
-            return values.TryGetValue(key, out string value) && int.TryParse(value, out int result) ? result : defaultValue;
+            return values.TryGetValue(key, out string value) && int.TryParse(value, out int result) ? result : 0;
         }
 
         public static void SetInt(string key, int value)

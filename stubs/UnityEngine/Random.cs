@@ -1,14 +1,9 @@
-// Stand-in for the Unity engine: Random (seedable with InitState).
+// Stand-in for the Unity engine: Random.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random generator = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        private static readonly System.Random generator = new System.Random();
 
         // In [0, 1], both ends included.
         public static float value => (float)(generator.Next(0, 16777217) / 16777216.0);

@@ -14,7 +14,5 @@ namespace UnityEngine
 
         public Vector3 origin => m_Origin;
         public Vector3 direction => m_Direction;
-
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
     }
 }

@@ -6,16 +6,9 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
         [SerializeField] private Material m_Material;
         [NonSerialized] private Material ownMaterial;
         [NonSerialized] private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material sharedMaterial
         {

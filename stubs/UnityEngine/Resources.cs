@@ -55,11 +55,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
         // Every asset of type T in the folder or below it.
         public static T[] LoadAll<T>(string path) where T : Object
         {

@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         private Texture2D m_Texture;
-        private Rect m_Rect;
 
         private Sprite()
         {
@@ -12,17 +11,12 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_Texture = texture, m_Rect = rect };
+            return new Sprite { m_Texture = texture };
         }
 
         public Texture2D texture
         {
             get { return m_Texture; }
-        }
-
-        public Rect rect
-        {
-            get { return m_Rect; }
         }
     }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private Vector2 m_Size = Vector2.one;
+        [SerializeField] private Vector2 m_Size = new Vector2(1, 1);
 
         public Sprite sprite
         {

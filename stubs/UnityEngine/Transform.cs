@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public Quaternion localRotation
         {
-            get => m_LocalRotation;
             set => m_LocalRotation = value;
         }
 
@@ -48,7 +47,6 @@ namespace UnityEngine
 
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -62,8 +60,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
             return new Vector3(Divide(p.x, m_LocalScale.x), Divide(p.y, m_LocalScale.y), Divide(p.z, m_LocalScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         private static float Divide(float a, float b) => b == 0f ? 0f : a / b;
 
@@ -84,15 +80,6 @@ namespace UnityEngine
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             bool wasActive = gameObject.activeInHierarchy;
-            SetParentInternal(parent, worldPositionStays);
-            if (!wasActive && gameObject.activeInHierarchy)
-            {
-                Engine.AwakeHierarchy(gameObject);
-            }
-        }
-
-        internal void SetParentInternal(Transform parent, bool worldPositionStays)
-        {
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
@@ -105,6 +92,10 @@ namespace UnityEngine
                 rotation = worldRotation;
                 Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
                 m_LocalScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
+            }
+            if (!wasActive && gameObject.activeInHierarchy)
+            {
+                Engine.AwakeHierarchy(gameObject);
             }
         }
 

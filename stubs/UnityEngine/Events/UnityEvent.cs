@@ -12,19 +12,15 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        [NonSerialized] private List<UnityAction> listeners;
+        [NonSerialized] private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
-            (listeners ??= new List<UnityAction>()).Add(call);
+            listeners.Add(call);
         }
 
         public void Invoke()
         {
-            if (listeners == null)
-            {
-                return;
-            }
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();
@@ -35,19 +31,15 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0>
     {
-        [NonSerialized] private List<UnityAction<T0>> listeners;
+        [NonSerialized] private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call)
         {
-            (listeners ??= new List<UnityAction<T0>>()).Add(call);
+            listeners.Add(call);
         }
 
         public void Invoke(T0 arg0)
         {
-            if (listeners == null)
-            {
-                return;
-            }
             foreach (UnityAction<T0> call in listeners.ToArray())
             {
                 call(arg0);

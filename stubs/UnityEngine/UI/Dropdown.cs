@@ -20,7 +20,6 @@ namespace UnityEngine.UI
             public string text
             {
                 get { return m_Text; }
-                set { m_Text = value; }
             }
         }
 
@@ -37,20 +36,17 @@ namespace UnityEngine.UI
         // The label showing the chosen option.
         public Text captionText
         {
-            get { return m_CaptionText; }
             set { m_CaptionText = value; }
         }
 
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; }
         }
 
         public DropdownEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         // Choosing another option (kept within the options) tells the onValueChanged listeners.
@@ -79,15 +75,6 @@ namespace UnityEngine.UI
         public void AddOptions(List<OptionData> options)
         {
             m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
             RefreshShownValue();
         }
 
