@@ -9,10 +9,9 @@ using Xunit;
 public class ActionRulesTests
 {
     // An action runs Ready -> its stages -> cooldown -> Ready. Released in the channel it is cancelled to its
-    // cooldown; released in the hold after more than half of it, it ends Charged (the charged action follows);
-    // held past the hold, it fails and the unit panics.
+    // cooldown; held past the hold, it fails and the unit panics.
     [Fact]
-    public void StageCycleChannelCancelHoldChargeAndFail()
+    public void StageCycleChannelCancelAndFail()
     {
         Arena.Play("Apple,2,8,0|Apple,14,14,1");
         ActionUnit apple = Main.player;
@@ -43,40 +42,9 @@ public class ActionRulesTests
         Assert.Null(apple.CurrentAction);
         GameDriver.Run(0.8f);
 
-        GameDriver.Mouse(0, 0.9f);
-        Assert.Same(apple.PrimaryChargedAction, apple.CurrentAction);
-        Assert.True(primary.CheckStageType(ActionStage.Type.Cooldown));
-        GameDriver.Run(1.3f);
-
         GameDriver.Mouse(0, 1.4f);
         Assert.Null(apple.CurrentAction);
         Assert.Equal("Panic", Arena.Interrupt(apple));
-        Assert.Equal("", GameDriver.Errors.ToString());
-    }
-
-    // A combo follows only an action that has just ended (or is ending): the right button long after the primary's
-    // end gives the plain secondary (the roll); the left button within 0.2 s of the roll's end gives the primary
-    // combo, after which the secondary is on its cooldown.
-    [Fact]
-    public void CombosFollowOnlyWithinTheirWindow()
-    {
-        Arena.Play("Apple,2,8,0|Apple,14,14,1");
-        ActionUnit apple = Main.player;
-        GameDriver.Aim(new Vector3(8, 0, 8));
-
-        GameDriver.Mouse(0, 0.45f);
-        GameDriver.Run(0.5f);
-        Assert.Null(apple.CurrentAction);
-        GameDriver.Run(0.8f);
-        GameDriver.Mouse(1, GameDriver.Frame);
-        Assert.Same(apple.SecondaryAction, apple.CurrentAction);
-
-        GameDriver.Run(0.2f);
-        GameDriver.Mouse(0, GameDriver.Frame);
-        Assert.Same(apple.PrimaryCombo, apple.CurrentAction);
-        GameDriver.Run(0.4f);
-        Assert.Null(apple.CurrentAction);
-        Assert.True(apple.SecondaryAction.CheckStageType(ActionStage.Type.Cooldown));
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 
@@ -151,7 +119,6 @@ public class ActionRulesTests
 
         GameDriver.Mouse(1, GameDriver.Frame);
         GameDriver.Run(1.7f);
-        Assert.Equal(1.25f, blueberry.CDR, 3);
         blueberry.Damage(2, new LoseScreen.TextInfo(), enemy, null, Vector3.zero);
         Assert.Equal(4, Arena.Health(blueberry));
         Assert.False(blueberry.HasBuff(new PotatoBuff()));

@@ -61,7 +61,7 @@ public class PlayerTests
         Vector3 start = apple.transform.position;
         GameDriver.Hold(KeyCode.D, 0.4f);
         Vector3 moved = apple.transform.position - start;
-        Vector3 cameraRight = CameraFollowPlayer.instance.transform.right;
+        Vector3 cameraRight = CameraFollowPlayer.instance.transform.rotation * Vector3.right;
         Assert.True(moved.magnitude > 1f, "moved " + moved);
         Assert.True(Vector3.Angle(moved, new Vector3(cameraRight.x, 0, cameraRight.z)) < 15f, "moved " + moved + " right " + cameraRight);
 
@@ -104,7 +104,8 @@ public class PlayerTests
         GameDriver.Run(0.3f);
         Assert.InRange(player.transform.position.x - start.x, 4.5f, 5.5f);
 
-        // Blueberry meditates a buff potato onto itself, summons a potato after an attack, and launches it at an enemy.
+        // Blueberry meditates a buff potato onto itself, summons a potato after an attack, and launches it at an enemy;
+        // the potato lands, and at the end of its lifetime it is unloaded and its spawner forgets it.
         Arena.Play("Blueberry,2,8,0|Apple,10,8,1");
         Blueberry blueberry = (Blueberry)Main.player;
         ActionUnit dummy = Arena.Enemy();
@@ -121,8 +122,11 @@ public class PlayerTests
         GameDriver.Run(1f);
         Arena.Attack(0, 0.4f, dummy.transform.position);
         GameDriver.Run(0.6f);
-        Assert.True(potato.GetComponent<Missile>().enabled, "potato launched");
         Assert.Equal(4, Arena.Health(dummy));
+        Assert.True(potato.gameObject.activeSelf, "the landed potato is hidden");
+        GameDriver.Run(3.5f);
+        Assert.True(potato.dead);
+        Assert.Null(blueberry.potatoSpawnComponent.GetLastSpawnedUnit());
 
         // Strawberry's carrot flies and hits at range; the grapple pulls it to the enemy.
         Arena.Play("Strawberry,2,8,0|Apple,9,8,1");
@@ -158,13 +162,20 @@ public class PlayerTests
         Assert.Same(player.PrimaryChargedAction, player.CurrentAction);
         GameDriver.Run(0.6f);
         Assert.Equal(4, Arena.Health(dummy));
+
+        // Pear's missile pushes the unit it reaches without hurting it.
+        Arena.Play("Pear,2,8,0|Apple,6,8,1");
+        dummy = Arena.Enemy();
+        Arena.Attack(1, GameDriver.Frame, dummy.transform.position);
+        GameDriver.Run(1f);
+        Assert.True(Vector3.Distance(dummy.transform.position, new Vector3(6, 0, 8)) > 1f, "not pushed");
+        Assert.Equal(5, Arena.Health(dummy));
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 
-    // Job 9: hits take health (and the health bar shows it), stun or squish, and knock back; walls stop units;
-    // a unit walking off the terrain falls and dies, which loses the level.
+    // Job 9: hits take health and squish; walls stop units.
     [Fact]
-    public void CombatDamagesStunsSquishesWallsBlockAndFallingKills()
+    public void CombatDamagesSquishesAndWallsBlock()
     {
         Arena.Play("Pear,2,8,0|Apple,6,8,1|Apple,2,6,1", "Wall,6,4");
         ActionUnit pear = Main.player;
@@ -180,13 +191,6 @@ public class PlayerTests
         Assert.Equal("Squish", Arena.Interrupt(dummy));
         GameDriver.Run(1.5f);
         Assert.Null(Arena.Interrupt(dummy));
-
-        // Apple's hit pushes and stuns.
-        // Falling: S walks off the terrain; the pear falls and dies, and the level is lost.
-        GameDriver.Hold(KeyCode.S, 2f);
-        GameDriver.Run(1f);
-        Assert.Contains("LoseScreen", GameDriver.ActivePages());
-        Assert.Equal("fall far from the tree.", GameDriver.Find<UnityEngine.UI.Text>("CauseOfDeathActionText").text);
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 

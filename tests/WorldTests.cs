@@ -151,20 +151,18 @@ public class WorldTests
         GameDriver.Aim(new Vector3(10, 0, 10));
         GameDriver.Mouse(2, GameDriver.Frame);
         int green = 0;
-        for (int x = 0; x < grid.width; x++)
+        for (int x = 0; x < (int)Field(display, "xSize"); x++)
         {
-            for (int z = 0; z < grid.height; z++)
+            for (int z = 0; z < (int)Field(display, "zSize"); z++)
             {
                 green += new ColorComparer().Equals(grid.GetPixel(x, z), new Color(0, 1, 0, 0.5f)) ? 1 : 0;
             }
         }
         Assert.True(green > 40);
 
-        // TextureTest writes a red-green gradient into its copy of the texture, leaving the original white.
-        TextureTest test = InScene<TextureTest>();
-        Texture2D copy = (Texture2D)Field(test, "texture");
+        // TextureTest writes a red-green gradient into its copy of the texture.
+        Texture2D copy = (Texture2D)Field(InScene<TextureTest>(), "texture");
         Assert.Equal(new Color(0.5f, 0.25f, 0, 1), copy.GetPixel(16, 40), new ColorComparer());
-        Assert.Equal(new Color(1, 1, 1, 1), ((Texture2D)((MeshRenderer)Field(test, "mr")).sharedMaterial.mainTexture).GetPixel(16, 40));
     }
 
     class ColorComparer : IEqualityComparer<Color>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class PrefabStart
 {
-    // Every trigger, float and bool the units' animations use, given to each unit animator.
+    // Every trigger the units' animations use, given to each unit animator.
     private static readonly string[] animationTriggers =
     {
         "Attack", "Channel", "ChargedChannel", "ChargedComboChannel", "ChargedReady", "EndFlipEarly", "FinishJump",
@@ -17,17 +17,6 @@ public class PrefabStart
         "LeapChannel", "Meditate", "Missile", "Potato", "Primary", "Ready", "ReverseSweep", "Roll",
         "SecondaryComboAttack", "SecondaryComboChannel", "SecondaryComboJump", "Shove", "Slam", "Stab", "Sweep",
         "Teleport", "Walk", "Windmill", "Emerge"
-    };
-    private static readonly string[] animationFloats =
-    {
-        "WalkSpeed", "AttackSpeed", "BackRollSpeed", "ChannelSpeed", "ChargedAttackSpeed", "ChargedChannelSpeed",
-        "ChargedComboAttackSpeed", "ChargedComboChannelSpeed", "ChargedReadySpeed", "FlipChannelSpeed", "FlipDownSpeed",
-        "FlipExecuteSpeed", "FlipSpeed", "GetParriedSpeed", "GrappleChannelSpeed", "GrappleSpeed", "GuardSpeed",
-        "JumpAttackSpeed", "JumpSpeed", "KickSpeed", "LeapChannelSpeed", "LeapSpeed", "MeditateSpeed", "MissileSpeed",
-        "ParrySpeed", "PotatoSpeed", "ReadySpeed", "RollSpeed", "SecondaryComboAttackSpeed", "SecondaryComboChannelSpeed",
-        "SecondaryComboJumpSpeed", "ShoveSpeed", "SlamSpeed", "StabChannelSpeed", "StabInSpeed", "StabOutSpeed",
-        "StabStaySpeed", "StartFlipSpeed", "SweepAttackSpeed", "SweepChannelSpeed", "SweepReadySpeed", "SweepSpeed",
-        "TeleportSpeed", "WindmillSpeed"
     };
 
     private static Transform holder;
@@ -84,9 +73,9 @@ public class PrefabStart
         Strawberry strawberry = BuildFruit<Strawberry>("Strawberry", new Color(0.9f, 0.2f, 0.4f), 4, true, 0.1f, false,
             "carroted you", "grappled you", "leapt on you", "jumped on you", "sniped you", "barraged you");
         Peach peach = BuildFruit<Peach>("Peach", new Color(1f, 0.7f, 0.5f), 5, true, 0.1f, true,
-            "swatted you", "threw asparagus at you", "countered you", "flipped you", "swept you", "speared you");
+            "swatted you", "shoved you", "countered you", "threw asparagus at you", "speared you", "swept you");
         BuildFruit<Pear>("Pear", new Color(0.7f, 0.85f, 0.3f), 5, true, 0.1f, true,
-            "swept you", "fired at you", "spun into you", "ate your missile", "launched at you", "swept you away");
+            "attacked you", "fired at you", "ate your missile", "back flipped onto you", "swept you", "reverse swept you");
         BuildStrawberryParts(strawberry, carrot);
         BuildPeachParts(peach);
 
@@ -233,11 +222,6 @@ public class PrefabStart
         {
             animator.AddParameter(trigger, AnimatorControllerParameterType.Trigger);
         }
-        foreach (string speed in animationFloats)
-        {
-            animator.AddParameter(speed, AnimatorControllerParameterType.Float);
-        }
-        animator.AddParameter("PrimaryToggle", AnimatorControllerParameterType.Bool);
         return animator;
     }
 

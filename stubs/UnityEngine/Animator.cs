@@ -10,9 +10,7 @@ namespace UnityEngine
 
         [SerializeField] private List<AnimatorControllerParameter> m_Parameters = new List<AnimatorControllerParameter>();
 
-        [NonSerialized] private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] private string stateName;
         [NonSerialized] private float stateStartTime = Time.time;
         [NonSerialized] private float transitionDuration;
 
@@ -33,12 +31,9 @@ namespace UnityEngine
             return m_Parameters.Exists(p => p.name == name && p.type == type);
         }
 
+        // Animation speeds only change how the engine draws, and the stand-in draws nothing.
         public void SetFloat(string name, float value)
         {
-            if (Has(name, AnimatorControllerParameterType.Float))
-            {
-                floats[name] = value;
-            }
         }
 
         public void SetBool(string name, bool value)
@@ -73,7 +68,6 @@ namespace UnityEngine
         // Starts the state from its beginning.
         public void Play(string stateName)
         {
-            this.stateName = stateName;
             stateStartTime = Time.time;
             transitionDuration = 0;
         }
@@ -81,7 +75,6 @@ namespace UnityEngine
         // Starts the state, blending from the previous one for the given seconds.
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
         {
-            this.stateName = stateName;
             stateStartTime = Time.time;
             transitionDuration = fixedTransitionDuration;
         }

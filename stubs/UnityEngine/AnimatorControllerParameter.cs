@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType
     {
-        Float = 1,
         Bool = 4,
         Trigger = 9
     }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         None,
         Locked,
-        Confined,
     }
 
     public static class Cursor

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Quaternion (Euler order Z, X, Y; Unity's multiplication conventions).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -168,11 +167,6 @@ namespace UnityEngine
             Vector3 u = new Vector3(q.x, q.y, q.z);
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
         }
     }
 }

@@ -3,17 +3,9 @@ namespace UnityEngine
 {
     public struct Rect
     {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
+        // Nothing reads a sprite's area here: a sprite is its whole texture.
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
     }
 }

@@ -1,28 +1,16 @@
-// Stand-in for the Unity engine: Texture, the base of textures (size and filter mode).
+// Stand-in for the Unity engine: Texture, the base of textures (row width and filter mode).
 namespace UnityEngine
 {
     public enum FilterMode
     {
         Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
+        Bilinear = 1
     }
 
     public class Texture : Object
     {
         protected int m_Width;
-        protected int m_Height;
         private FilterMode m_FilterMode = FilterMode.Bilinear;
-
-        public int width
-        {
-            get { return m_Width; }
-        }
-
-        public int height
-        {
-            get { return m_Height; }
-        }
 
         public FilterMode filterMode
         {

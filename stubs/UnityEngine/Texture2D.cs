@@ -16,7 +16,6 @@ namespace UnityEngine
         public Texture2D(int width, int height)
         {
             m_Width = width;
-            m_Height = height;
             pixels = new Color32[width * height];
         }
 

@@ -6,7 +6,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float realDeltaTime)
@@ -14,7 +13,6 @@ namespace UnityEngine
             unscaledDeltaTime = realDeltaTime;
             deltaTime = realDeltaTime * timeScale;
             time += deltaTime;
-            frameCount++;
         }
 
         internal static void Reset()
@@ -22,7 +20,6 @@ namespace UnityEngine
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             time = 0f;
-            frameCount = 0;
             timeScale = 1f;
         }
     }

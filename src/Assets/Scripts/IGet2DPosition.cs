@@ -1,9 +1,6 @@
-using UnityEngine;
-
 /// <summary>
 /// Something with a position on the ground plane.
 /// </summary>
 public interface IGet2DPosition
 {
-    Vector3 Get2DPosition();
 }

@@ -80,6 +80,7 @@ public class SelectableList : MonoBehaviour
             }
         }
         UpdateSelectablePositions();
+        selected = null;
         if (selectables.Count > 0)
         {
             selected = selectables[selectorIndex + slotOffset];

@@ -57,7 +57,7 @@ public class Pear : ActionUnit
         TargetTracker primaryTargetTracker = new TargetTracker(false, true);
         SearchExecuteComponent primaryWeakExecuteComponent = new SearchExecuteComponent(
             previousComponent: holdComponent,
-            effects: new DamageEffect(0, 1, DamageEffect.DamageVisualType.Squish),
+            effects: new DamageEffect(new DamageEffect.Push(0), 1, DamageEffect.DamageVisualType.Squish),
             targets: primaryTargetTracker,
             advanceOnStart: 1,
             recycleOnFinish: true,
@@ -76,8 +76,8 @@ public class Pear : ActionUnit
             recycleOnFinish: false
         );
         ConditionalTargetEffect primaryConditionalTargetEffect = new ConditionalTargetEffect(
-            B: new DamageEffect(0, 1),
-            A: new DamageEffect(0, 2, DamageEffect.DamageVisualType.Squish),
+            B: new DamageEffect(new DamageEffect.Push(0), 1),
+            A: new DamageEffect(new DamageEffect.Push(0), 2, DamageEffect.DamageVisualType.Squish),
             P: (source, target, abilityLocation, targetLocation) => {
                 return primaryTargetTracker.HasTarget((ActionComponent)primaryWeakExecuteComponent, target);
             }
@@ -236,13 +236,12 @@ public class Pear : ActionUnit
             splatPool: new ObjectPool<Splat>("RadialAttackSplat180", 5),
             searchArea: new SectorSearchArea(radius: sweepRadius, sweep: Mathf.PI),
             advanceOnStart: 0,
-            follow: false,
             recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Fixed
         );
         SearchExecuteComponent effectExecuteSearch = new SearchExecuteComponent(
             previousComponent: sweepExecuteArea,
-            effects: new DamageEffect(20, 1),
+            effects: new DamageEffect(new DamageEffect.Push(20), 1),
             targets: null,
             advanceOnStart: 1,
             recycleOnFinish: true,
@@ -310,7 +309,7 @@ public class Pear : ActionUnit
         TargetTracker backFleeTargetTracker = new TargetTracker(true, true);
         ActionComponent backFlipExecute = new SearchExecuteComponent(
             previousComponent: backFlipComponent,
-            effects: new DamageEffect(0, 2, DamageEffect.DamageVisualType.Squish),
+            effects: new DamageEffect(new DamageEffect.Push(0), 2, DamageEffect.DamageVisualType.Squish),
             targets: backFleeTargetTracker,
             advanceOnStart: 1,
             recycleOnFinish: true,
@@ -318,7 +317,7 @@ public class Pear : ActionUnit
         );
         ActionComponent backFleeExecute = new SearchExecuteComponent(
             previousComponent: backFleeComponent,
-            effects: new DamageEffect(17, 1, DamageEffect.DamageVisualType.Knockup),
+            effects: new DamageEffect(new DamageEffect.Push(17), 1, DamageEffect.DamageVisualType.Knockup),
             targets: backFleeTargetTracker,
             advanceOnStart: 1,
             recycleOnFinish: true,

@@ -49,7 +49,7 @@ public class Strawberry : ActionUnit
             new RectangularSearchArea(1f, primaryRange), true, 1f);
         SearchHoldComponent primaryHoldComponent = new SearchHoldComponent(primarySearchChannelComponent, true);
 
-        DamageEffect primaryDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing), 1);
+        DamageEffect primaryDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing));
         LaunchMissileComponent primaryLaunchMissileComponent = new LaunchMissileComponent(this, new ObjectPool<Missile>("CarrotMissile", 5),
             new MissileComponent[] { new EffectBasedMissileComponent(primaryDamageEffect) },
             primaryMissileSpeed, primaryRange, 0f, true, true, carrotTransform);
@@ -66,7 +66,7 @@ public class Strawberry : ActionUnit
 
         SearchExecuteComponent primaryChargedExecuteComponent = new SearchExecuteComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
             new RectangularSearchArea(1f, primaryChargedRange), follow: true);
-        DamageEffect primaryChargedDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing), 1);
+        DamageEffect primaryChargedDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing));
         LaunchMissileComponent primaryChargedLaunchComponent = new LaunchMissileComponent(this, new ObjectPool<Missile>("CarrotMissile", 5),
             new MissileComponent[] { new EffectBasedMissileComponent(primaryChargedDamageEffect) },
             primaryChargedMissileSpeed, primaryChargedRange, 0f, true, true, carrotTransform);
@@ -142,7 +142,7 @@ public class Strawberry : ActionUnit
 
         SearchChannelComponent secondaryComboSearchChannelComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
             new RectangularSearchArea(1.5f, secondaryComboAttackLength), false, 1f, false, 0f);
-        ActionEffect secondaryComboDamageEffect = new DamageEffect(new DamageEffect.Push(20f, DamageEffect.PushType.ActionFacing), 1);
+        ActionEffect secondaryComboDamageEffect = new DamageEffect(new DamageEffect.Push(20f, DamageEffect.PushType.ActionFacing));
         ActionEffect secondaryComboAdvanceEffect = new TriggerEffect(TriggerEffect.Type.Impact, new AdvanceStageTrigger(this, true));
         SearchExecuteComponent secondaryComboExecuteComponent = new SearchExecuteComponent(secondaryComboSearchChannelComponent,
             new ActionEffect[] { secondaryComboDamageEffect, secondaryComboAdvanceEffect });
@@ -175,7 +175,7 @@ public class Strawberry : ActionUnit
             new RectangularSearchArea(1f, primaryChargedRange), follow: true, rotationAngle: 20);
         SearchExecuteComponent secondaryOpenProngedChargedExecuteComponent = new SearchExecuteComponent(this, new ObjectPool<Splat>("RectangularAttackSplat", 5),
             new RectangularSearchArea(1f, primaryChargedRange), follow: true, rotationAngle: -20);
-        DamageEffect primaryChargedComboDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing), 1);
+        DamageEffect primaryChargedComboDamageEffect = new DamageEffect(new DamageEffect.Push(carrotPushAmount, DamageEffect.PushType.ActionFacing));
         LaunchMissileComponent primaryChargedComboLaunchComponent = new LaunchMissileComponent(this, new ObjectPool<Missile>("CarrotMissile", 5),
             new MissileComponent[] { new EffectBasedMissileComponent(primaryChargedComboDamageEffect) },
             primaryChargedMissileSpeed, primaryChargedRange, 0f, true, true, carrotTransform);

@@ -21,9 +21,15 @@ public class PooledObject : MonoBehaviour
         OnGive();
     }
 
-    // Hides the object and returns it to its pool.
+    // Hides the object and returns it to its pool; a part that no pool handed out (a potato's missile) is only switched off.
     public void Recycle()
     {
+        if (returnToPool == null)
+        {
+            enabled = false;
+            OnRecycle();
+            return;
+        }
         if (inPool)
         {
             return;
@@ -31,10 +37,7 @@ public class PooledObject : MonoBehaviour
         inPool = true;
         OnRecycle();
         gameObject.SetActive(false);
-        if (returnToPool != null)
-        {
-            returnToPool(this);
-        }
+        returnToPool(this);
     }
 
     public virtual void OnGive()

@@ -19,11 +19,6 @@ public class PrefabLibrary
 
     public static GameObject GetPrefab(string name)
     {
-        if (!prefabs.ContainsKey(name))
-        {
-            Debug.LogError("No pooled prefab named " + name);
-            return null;
-        }
         return prefabs[name];
     }
 }

@@ -19,7 +19,7 @@ public class DamageEffect : ActionEffect
             return new Push(amount, PushType.Radial);
         }
 
-        public Push(float amount, PushType type)
+        public Push(float amount, PushType type = PushType.Radial)
         {
             this.amount = amount;
             this.type = type;
@@ -48,7 +48,7 @@ public class DamageEffect : ActionEffect
     private LoseScreen.TextInfo customMethodText;
     private HashSet<SavedTarget> savedTargets = new HashSet<SavedTarget>();
 
-    public DamageEffect(Push push, int damage, DamageVisualType type = DamageVisualType.None, bool onFinish = false, LoseScreen.TextInfo customMethodText = default(LoseScreen.TextInfo))
+    public DamageEffect(Push push, int damage = 1, DamageVisualType type = DamageVisualType.None, bool onFinish = false, LoseScreen.TextInfo customMethodText = default(LoseScreen.TextInfo))
     {
         this.push = push;
         this.damage = damage;

@@ -22,7 +22,7 @@ public class LaunchMissileComponent : ActionComponent
 
     // launchTransform: where the missile is shown at first (the thing held in hand), from which it moves onto its path.
     // hideLaunchTransform: that thing is hidden while the missile is out.
-    public LaunchMissileComponent(ActionUnit caster, ObjectPool<Missile> missilePool, MissileComponent[] missileComponents, float launchSpeed, float launchDistance, float launchDelay = 0f, bool stopOnUnits = true, bool stopOnWalls = true, Transform launchTransform = null, bool hideLaunchTransform = false, float angleOffset = 0f)
+    public LaunchMissileComponent(ActionUnit caster, ObjectPool<Missile> missilePool, MissileComponent[] missileComponents, float launchSpeed, float launchDistance, float launchDelay = 0f, bool stopOnUnits = false, bool stopOnWalls = true, Transform launchTransform = null, bool hideLaunchTransform = false, float angleOffset = 0f)
     {
         this.caster = caster;
         this.missilePool = missilePool;
