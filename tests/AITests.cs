@@ -185,6 +185,23 @@ public class AITests
         GameDriver.Run(GameDriver.Frame);
         Assert.True(basic.GetPrimaryInput());
         Assert.Equal(Main.player.Get2DPosition(), basic.GetActionTarget());
+
+        // A predicate without status added to a strategy with status: both kinds must hold.
+        Strategy.Output stand = s => new Command(Command.Type.Movement);
+        Strategy wait = new Strategy("Wait", enemy, stand, s => 0.5f);
+        Assert.Equal(0.5f, (wait + (() => true)).GetScore());
+        Assert.Equal(-1f, (wait + (() => false)).GetScore());
+        Assert.Equal(-1f, (new Strategy("Wait", enemy, stand, s => 0.5f, s => false) + (() => true)).GetScore());
+
+        // The aggressive Pear leaps only at a player within 20 degrees of its facing.
+        Arena.Play("Apple,2,10,0|Pear,2,4,1");
+        ActionUnit pear = Arena.Enemy();
+        Strategy leap = ((Strategy[])typeof(Behavior).GetField("strategies", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(PearAI.CreateAIHelper(pear, PearAI.Type.Aggressive))).Single(s => s.name == "AggressiveSecondaryCombo");
+        pear.actionFacing = Vector3.forward;
+        Assert.Equal(0.7f, leap.GetScore());
+        pear.actionFacing = Vector3.right;
+        Assert.Equal(-1f, leap.GetScore());
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 

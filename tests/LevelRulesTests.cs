@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -86,8 +87,15 @@ public class LevelRulesTests
         Assert.Equal(added[1], MenuTests.Selected().name);
         Assert.Equal(added.Skip(1).Take(5).OrderBy(n => n), Main.canvas.GetComponentsInChildren<LevelMenuLabel>().Select(MenuTests.LabelName).OrderBy(n => n));
 
+        // Deleting one from the middle, once the rest fit in the slots, shows the first again.
+        list.MoveSelector(-1);
+        list.MoveSelector(-1);
+        GameDriver.Click("DeleteButton");
+        Assert.Equal(added[2], MenuTests.Selected().name);
+        Assert.Equal(new[] { 6, 5, 4, 2, 1 }.Select(i => added[i]).OrderBy(n => n), Main.canvas.GetComponentsInChildren<LevelMenuLabel>().Select(MenuTests.LabelName).OrderBy(n => n));
+
         // Deleting the last level leaves nothing selected; Play, Edit and Delete then do nothing.
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < 5; i++)
         {
             GameDriver.Click("DeleteButton");
         }
@@ -97,6 +105,11 @@ public class LevelRulesTests
             GameDriver.Click(button);
             Assert.Equal(new[] { "CustomLevelMenu" }, GameDriver.ActivePages());
         }
+
+        // Set up again with no entries, the list selects nothing.
+        GameDriver.Click("AddLevelButton");
+        list.Setup(new List<Selectable>());
+        Assert.Null(list.GetSelected());
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 }

@@ -124,6 +124,15 @@ public class MenuTests
         Assert.Empty(Main.canvas.GetComponentsInChildren<Button>().Where(b => b.name == "NextLevelButton"));
         GameDriver.Click("MenuButton");
         Assert.Equal(new[] { "CustomLevelMenu" }, GameDriver.ActivePages());
+
+        // A level with a player and no terrain (so no water) is won at once.
+        GameDriver.StartWithCustomLevel("Bare", "==\n==\nApple,0,0,0\n");
+        GameDriver.Click("CustomLevelsButton");
+        GameDriver.Click("PlayButton");
+        GameDriver.Run(0.1f);
+        Assert.Equal(new[] { "WinScreen" }, GameDriver.ActivePages());
+        GameDriver.Click("MenuButton");
+        Assert.Equal(new[] { "CustomLevelMenu" }, GameDriver.ActivePages());
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 

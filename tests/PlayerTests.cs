@@ -150,14 +150,18 @@ public class PlayerTests
         GameDriver.Run(0.6f);
         Assert.Equal(3, Arena.Health(dummy));
 
-        // Pear eats its own missile to heal, and sweeps when charged.
+        // Pear eats its own missile to heal, no higher than its full health, and sweeps when charged.
         Arena.Play("Pear,2,8,0|Apple,6,8,1");
         player = Main.player;
         dummy = Arena.Enemy();
+        player.Damage(1, dummy.PrimaryAction.killMethodInfo, dummy, null, Vector3.zero);
+        GameDriver.Run(2f);
         Arena.Attack(1, GameDriver.Frame, new Vector3(2, 0, 14));
         GameDriver.Mouse(0, 0.1f);
         GameDriver.Run(1f);
-        Assert.Equal(6, Arena.Health(player));
+        Assert.Equal(5, Arena.Health(player));
+        player.Heal(1);
+        Assert.Equal(5, Arena.Health(player));
         Arena.Attack(0, 1.3f, dummy.transform.position);
         Assert.Same(player.PrimaryChargedAction, player.CurrentAction);
         GameDriver.Run(0.6f);
@@ -191,6 +195,23 @@ public class PlayerTests
         Assert.Equal("Squish", Arena.Interrupt(dummy));
         GameDriver.Run(1.5f);
         Assert.Null(Arena.Interrupt(dummy));
+
+        // Overlapping units part by their masses: each moves by the other's share, and they end just touching.
+        ActionUnit light = Arena.Enemy(0);
+        CollisionAgent heavy = dummy.GetCollisionAgent();
+        typeof(CollisionAgent).GetField("mass", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(heavy, 9f);
+        light.transform.position = new Vector3(10, 0, 12);
+        dummy.transform.position = new Vector3(10.5f, 0, 12);
+        GameDriver.Run(GameDriver.Frame);
+        float overlap = light.GetCollisionAgent().GetColliderRadius() + heavy.GetColliderRadius() - 0.5f;
+        Assert.Equal(10 - 0.9f * overlap, light.transform.position.x, 2);
+        Assert.Equal(10.5f + 0.1f * overlap, dummy.transform.position.x, 2);
+
+        // A rectangular area over ground and walls still finds the unit at its far end.
+        Arena.Play("Strawberry,2,2,0|Apple,9,9,1", "Wall,4,4|Wall,6,6|Wall,4,6|Wall,6,4|Wall,8,6|Wall,6,8");
+        Vector3 from = Main.player.Get2DPosition();
+        Vector3 toward = (Arena.Enemy().Get2DPosition() - from).normalized;
+        Assert.Contains(Arena.Enemy(), new RectangularSearchArea(1f, Strawberry.primaryChargedRange).GetTargets(from, toward, 1f));
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 
@@ -225,6 +246,9 @@ public class PlayerTests
         Assert.False(pear.isPlayer);
         Assert.Contains(pear, Main.allEnemies);
         Assert.False(Main.transferMode);
+
+        // A hit worth more than the charge colours only the filled part of the bar.
+        PlayerTransferBar.instance.SetSprite(1, 2, null);
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 }

@@ -59,6 +59,10 @@ public class WorldRulesTests
         Assert.True(Vector3.Distance(pathing.GetClosestPoint(new Vector3(6, 0, 6), radius).pos, new Vector3(6, 0, 6)) < 0.1f);
         Assert.True(Pathing.IsPathable(new Vector3(6, 0, 6), radius));
         Assert.False(Pathing.IsPathable(new Vector3(20, 0, 4), 0));
+
+        // A straight path to a target past the grid's edge stops short of it: it is no direct path.
+        Assert.True(Pathing.DirectPathHasNoWalls(new Vector3(2, 0, 4), new Vector3(8, 0, 4), radius));
+        Assert.False(Pathing.DirectPathHasNoWalls(new Vector3(2, 0, 4), new Vector3(2, 0, 30), radius));
     }
 
     [Fact]
@@ -93,5 +97,20 @@ public class WorldRulesTests
 
         level.RemoveBlock(new Vector3Int(2, 0, 0), Level.Layer.Terrain);
         Assert.Equal(pureGrass, grass.GetPixel(31, 44));
+
+        // Grass tiles with grass: with grass only to its right, a block's bottom right corner tile (3, 0) becomes the
+        // bottom edge tile (1, 0). Each 8x8 tile of the grass texture is painted its own colour.
+        GameDriver.Start();
+        Texture2D tiles = (Texture2D)PrefabLibrary.GetPrefab("Grass").GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
+        for (int x = 0; x < 32; x++)
+        {
+            for (int y = 0; y < 32; y++)
+            {
+                tiles.SetPixel(x, 32 + y, new Color(x / 8 / 4f, y / 8 / 4f, 0));
+            }
+        }
+        tiles.Apply();
+        Texture2D joined = (Texture2D)textureField.GetValue(Map(true, "..").layers[0][new Vector3Int(0, 0, 0)]);
+        Assert.Equal(tiles.GetPixel(12, 36), joined.GetPixel(28, 36));
     }
 }

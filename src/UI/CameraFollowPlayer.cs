@@ -36,7 +36,7 @@ public class CameraFollowPlayer : OffsetBasedCamera
         if (Main.levelInPlay != null && Input.GetKeyDown(KeyCode.LeftShift)) {
             Vector3 input = (InputLibrary.GameplayMouseGroundPosition() - Main.player.Get2DPosition());
             Vector3 fixedViewVector = input.normalized;
-            if (fixedViewVector.magnitude < 0.1f) {
+            if (input.magnitude < 0.1f) {
                 ResetTargetDirection();
                 return;
             }
@@ -75,7 +75,7 @@ public class CameraFollowPlayer : OffsetBasedCamera
 		float maxSpeed = 2 * rotationAcceleration * direction / rotationMaxSpeed;
 
 		Vector3 oldOffset = rotatedOffset;
-        rotatedOffset = Quaternion.Euler(0, Mathf.Min(Mathf.Abs(direction), maxSpeed* Time.unscaledDeltaTime), 0) * rotatedOffset;
+        rotatedOffset = Quaternion.Euler(0, Mathf.Sign(direction) * Mathf.Min(Mathf.Abs(direction), Mathf.Abs(maxSpeed)* Time.unscaledDeltaTime), 0) * rotatedOffset;
         transform.position += (rotatedOffset - oldOffset);
         transform.rotation = Quaternion.LookRotation(-rotatedOffset.normalized, Vector3.up);
 

@@ -53,7 +53,7 @@ public class PlayerTransferBar : MonoBehaviour
     public void SetSprite(int charge, int damage, Sprite sprite)
     {
         damage = Mathf.Min(damage, frontImages.Length);
-        for (int i = charge; i > charge - damage; i--) {
+        for (int i = charge; i > Mathf.Max(charge - damage, 0); i--) {
             frontImages[i-1].sprite = sprite;
         }
     }

@@ -169,6 +169,10 @@ namespace UnityEngine
             t.m_Parent = null;
             foreach (Component c in components)
             {
+                if (c is MonoBehaviour b && b.awoken)
+                {
+                    Engine.Invoke(b, "OnDestroy");
+                }
                 c.destroyed = true;
             }
             destroyed = true;

@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         private Texture m_MainTexture;
 
-        // Stand-in only: the engine makes materials from a shader; here the start makes them plain.
-        public Material()
+        public Material(Shader shader)
         {
         }
 

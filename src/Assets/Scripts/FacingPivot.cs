@@ -43,7 +43,7 @@ public class FacingPivot : MonoBehaviour
         if (Mathf.Abs(angleToTarget) >= this.angleCutoff)
         {
             // We always want to accelerate (but if we are already rotating the opposite way, then accelerate faster)
-            float acceleration = this.acceleration * Time.deltaTime * Mathf.Sign(angleToTarget) * (Mathf.Sign(angleToTarget) == Mathf.Sign(this.currentSpeed) ? 1 : 4);
+            float acceleration = this.acceleration * Time.deltaTime * Mathf.Sign(angleToTarget) * (Mathf.Sign(angleToTarget) == Mathf.Sign(this.currentSpeed) || this.currentSpeed == 0 ? 1 : 4);
 
             // If we're not moving, then start moving
             if (this.currentSpeed == 0)

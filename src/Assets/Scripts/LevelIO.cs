@@ -21,7 +21,7 @@ public class LevelIO
             return null;
         }
 
-        StreamReader reader = new StreamReader(path);
+        using StreamReader reader = new StreamReader(path);
         Level level = new Level();
         level.isRealLevel = false;
         level.name = assetName;
@@ -179,6 +179,7 @@ public class LevelIO
 
         if (File.Exists(path))
         {
+            File.Delete(Application.persistentDataPath + "/" + newName + ".txt");
             File.Move(path, Application.persistentDataPath + "/" + newName + ".txt");
         }
     }
@@ -236,7 +237,7 @@ public class LevelIO
         {
             string[] pathSplit = p.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             string name = pathSplit[pathSplit.Length - 1];
-            if (name.Contains(".txt"))
+            if (name.EndsWith(".txt"))
             {
                 names.Add(name.Substring(0, name.Length - 4));
             }

@@ -202,7 +202,7 @@ public class LevelMenu : UIPage
             LevelIO.DeleteLevel(level.name);
             levelLabelList.RemoveSelectable(level);
             level.Delete();
-            levelNames.Add(level.name);
+            levelNames.Remove(level.name);
             levels.Remove(level.name);
 
             level = null;

@@ -79,6 +79,12 @@ public class SelectableList : MonoBehaviour
                 selector.transform.position = slots[selectorIndex].position;
             }
         }
+        else if (slotOffset > 0 && slotOffset > selectables.Count - slots.Count)
+        {
+            slotOffset--;
+            selectorIndex++;
+            selector.transform.position = slots[selectorIndex].position;
+        }
         UpdateSelectablePositions();
         selected = null;
         if (selectables.Count > 0)
@@ -93,6 +99,7 @@ public class SelectableList : MonoBehaviour
     public void Setup(List<Selectable> selectables)
     {
         this.selectables = selectables;
+        selected = null;
         if (selectables.Count > 0)
         {
             selected = selectables[0];

@@ -256,7 +256,7 @@ public class Unit : LevelLayerObject, IHaveCollisionAgent, IGet2DPosition
 
     public void Heal(int healing)
     {
-        health = Mathf.Min(health + healing, maxHealth+1);
+        health = Mathf.Min(health + healing, maxHealth);
         hpBar.UpdateVisual(health);
     }
 

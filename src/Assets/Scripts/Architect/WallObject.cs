@@ -41,7 +41,7 @@ public class WallObject : LevelLayerObject
     // Adds connectors toward neighbours of the same tilingGroup and removes connectors toward any other neighbour
     public void Tile() {
         HashSet<Direction8.Direction> allowed = new HashSet<Direction8.Direction>();
-        if (tilingGroup == null || tilingGroup == "") {
+        if (tilingGroup == null || tilingGroup == "" || connectorPool == null) {
             return;
         }
         foreach (Direction8.Direction direction in primaryDirections) {

@@ -124,6 +124,7 @@ public abstract class ActionUnit : Unit, IParryable, IGiveAIInfo, IActionEffectS
         if (currentParry != null) {
             currentParry.transform.SetParent(null);
             currentParry.Recycle();
+            currentParry = null;
         }
         base.UnloadForPlay();
         if (PrimaryAction != null) PrimaryAction.Recycle();

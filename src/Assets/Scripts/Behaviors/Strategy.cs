@@ -30,19 +30,13 @@ public class Strategy
     public Strategy(Strategy otherStrategy)
     {
         name = otherStrategy.name;
-        if (otherStrategy.function != null)
-        {
-            status = otherStrategy.status;
-            function = otherStrategy.function;
-            score = otherStrategy.score;
-            predicates = otherStrategy.predicates;
-        }
-        else
-        {
-            otherFunction = otherStrategy.otherFunction;
-            otherScore = otherStrategy.otherScore;
-            otherPredicates = otherStrategy.otherPredicates;
-        }
+        status = otherStrategy.status;
+        function = otherStrategy.function;
+        score = otherStrategy.score;
+        predicates = otherStrategy.predicates;
+        otherFunction = otherStrategy.otherFunction;
+        otherScore = otherStrategy.otherScore;
+        otherPredicates = otherStrategy.otherPredicates;
     }
 
     public Strategy(string name, NoStatusOutput function, NoStatusScore score, params NoStatusPredicate[] predicate)
@@ -57,6 +51,7 @@ public class Strategy
     public static Strategy operator +(Strategy A, NoStatusPredicate pred)
     {
         Strategy B = new Strategy(A);
+        B.otherPredicates = B.otherPredicates ?? new NoStatusPredicate[0];
         NoStatusPredicate[] array = new NoStatusPredicate[B.otherPredicates.Length + 1];
         for (int i = 0; i < B.otherPredicates.Length; i++)
         {
@@ -117,7 +112,7 @@ public class Strategy
                 }
             }
         }
-        else
+        if (predicates != null)
         {
             for (int j = 0; j < predicates.Length; j++)
             {

@@ -30,6 +30,7 @@ public class Pear : ActionUnit
     private static float sweepRadius = 4;
     public static float secondaryComboRadius = 2.5f;
     private MoveComponent primaryMoveComponent;
+    private MoveComponent backFlipMoveComponent;
 
     protected override void OnFirstTimeLoadForPlay() {
         base.OnFirstTimeLoadForPlay();
@@ -323,7 +324,7 @@ public class Pear : ActionUnit
             recycleOnFinish: true,
             type: SearchExecuteComponent.Type.Regular
         );
-        ActionComponent backFlipMoveComponent = new MoveComponent(
+        backFlipMoveComponent = new MoveComponent(
             caster: this,
             speed: secondaryComboJumpDistance / secondaryComboJumpTime,
             timeInAction: secondaryComboJumpTime,
@@ -406,7 +407,7 @@ public class Pear : ActionUnit
         if (CurrentAction == PrimaryAction) {
             return primaryMoveComponent.GetRemainingMove() + primaryOffsetDist + attackLength;
         } else if (CurrentAction == SecondaryCombo || secondaryCombo) {
-            return primaryMoveComponent.GetRemainingMove() + secondaryComboOffsetDist + secondaryComboRadius;
+            return backFlipMoveComponent.GetRemainingMove() + secondaryComboOffsetDist + secondaryComboRadius;
         } else if (CurrentAction==PrimaryChargedAction || CurrentAction==SecondaryChargedCombo) {
             return (primaryChargedOffsetDist + sweepRadius);
         } else {

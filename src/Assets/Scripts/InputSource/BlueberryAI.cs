@@ -49,8 +49,8 @@ public class BlueberryAI
     {
         Strategy strategy = new Strategy("Attack", () => CommandLibrary.Attack(caster), () => ScoreLibrary.AttackScore(caster), () => AIConditionLibrary.CanAttack(caster, Blueberry.AIPrimaryRange, Blueberry.primaryTravelDistance), () => !caster.CanPrimaryCombo());
         Strategy otherStrategy2 = new Strategy("PotatoAttack", () => CommandLibrary.Attack(caster), () => ScoreLibrary.AttackScore(caster), () => AIConditionLibrary.CanAttack(caster, caster.SecondaryAction.Ready() ? Blueberry.AISecondaryComboRange : Blueberry.AIPrimaryRange, Blueberry.primaryTravelDistance), () => !caster.CanPrimaryCombo());
-        Strategy otherStrategy4 = strategy ^ (() => CommandLibrary.LeadingAttack(caster, Apple.primaryChannelTime));
-        Strategy otherStrategy5 = otherStrategy2 ^ (() => CommandLibrary.LeadingAttack(caster, Apple.primaryChannelTime));
+        Strategy otherStrategy4 = strategy ^ (() => CommandLibrary.LeadingAttack(caster, Blueberry.primaryChannelTime));
+        Strategy otherStrategy5 = otherStrategy2 ^ (() => CommandLibrary.LeadingAttack(caster, Blueberry.primaryChannelTime));
         Strategy otherStrategy6 = new Strategy("MoveToPlayer", caster, (AIStatus status) => CommandLibrary.MoveToPlayer(status), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
         Strategy otherStrategy7 = new Strategy("StayAtRange", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 5f), (AIStatus status) => ScoreLibrary.StayAtRangeScore(status), (AIStatus status) => !caster.PrimaryAction.Ready());
         Strategy otherStrategy8 = new Strategy("StayAtRangeFurther", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 7f), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));

@@ -63,7 +63,8 @@ public class Splat : PooledObject
                 Recycle();
 
             backFadeValue = Mathf.Max(0, backFadeValue - Time.deltaTime * backFadeRate);
-            sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, backFadeValue);
+            if (baseSr)
+                baseSr.color = new Color(baseSr.color.r, baseSr.color.g, baseSr.color.b, backFadeValue);
         }
     }
 

@@ -25,7 +25,7 @@ public class TerrainObject : LevelLayerObject, BlendableTexture
     {
         if (texture == null)
         {
-            texture = (Texture2D)UnityEngine.Object.Instantiate(mr.material.mainTexture);
+            texture = (Texture2D)UnityEngine.Object.Instantiate(mr.sharedMaterial.mainTexture);
             textureID = texture.name;
             MaterialPropertyBlock block = new MaterialPropertyBlock();
             mr.GetPropertyBlock(block);

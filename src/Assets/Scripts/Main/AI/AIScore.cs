@@ -24,6 +24,8 @@ public class AIScore {
             total += entries[i].weight;
         }
 
+        if (total == 0) return 0;
+
         for(int i = 0; i < entries.Length; i++){
             entries[i].weight /= total;
         }

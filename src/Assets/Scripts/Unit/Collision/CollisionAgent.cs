@@ -131,8 +131,8 @@ public class CollisionAgent
             //How much of another unit's space you are overlapping
             float overlap = (GetColliderRadius() + otherAgent.GetColliderRadius() - Vector3.Distance(transform.position, otherAgent.transform.position)) / 2; // Divide by 2 because the overlap is split over both units
 
-            //Which portion of the two units' mass is yours
-            float massRatio = (mass + otherAgent.mass) / mass / 2; // Again, divide by 2
+            //Which portion of the overlap is yours: the other unit's portion of the two units' mass
+            float massRatio = otherAgent.mass / (mass + otherAgent.mass) * 2; // Times 2, as the overlap was divided by 2
 
             //Spacing vector
             Vector3 thisSpacing = (transform.position - otherAgent.transform.position).normalized * overlap * massRatio;

@@ -24,6 +24,12 @@ public class DebugSquare : MonoBehaviour
         instances[ID] = this;
     }
 
+    public void OnDestroy()
+    {
+        if (instances.ContainsKey(ID) && instances[ID] == this)
+            instances.Remove(ID);
+    }
+
     public static void UpdateValue(string targetID, bool newValue)
     {
         if (!instances.ContainsKey(targetID))

@@ -194,7 +194,7 @@ public class Blueberry : ActionUnit
 
     private static float primaryTravelTime = 0.05f;
     public static float primaryTravelDistance = 1.25f;
-    private static float primaryChannelTime = 0.25f;
+    public static float primaryChannelTime = 0.25f;
     private static float primaryAttackTime = 0.125f;
 
     private static float primaryLength = 1.25f;
@@ -238,8 +238,8 @@ public class Blueberry : ActionUnit
         animations.SetAnimationTime("FlipSpeed", primaryChargedJumpTime / ActionHaste);
         animations.SetAnimationTime("FlipSpeed", primaryChargedJumpTime / ActionHaste, arms: false);
 
-        animations.SetAnimationTime("KickSpeed", secondaryComboTime / ActionHaste);
-        animations.SetAnimationTime("KickSpeed", secondaryComboTime / ActionHaste, arms: false);
+        animations.SetAnimationTime("KickSpeed", secondaryChargedComboTime / ActionHaste);
+        animations.SetAnimationTime("KickSpeed", secondaryChargedComboTime / ActionHaste, arms: false);
 
         animations.SetAnimationTime("TeleportSpeed", primaryAttackTime / ActionHaste);
         animations.SetAnimationTime("TeleportSpeed", primaryComboTeleportTime / ActionHaste, arms: false);

@@ -45,6 +45,7 @@ public class PathingDebugDisplay : MonoBehaviour
         zSize = newZSize;
 
         // Initialize texture
+        if (texture != null) Destroy(texture);
         texture = new Texture2D(xSize, zSize, DefaultFormat.LDR, TextureCreationFlags.None);
         texture.filterMode = FilterMode.Point;
         mat.mainTexture = texture;

@@ -50,7 +50,7 @@ public class RectangularSearchArea : ISearchArea
         List<Unit> list = new List<Unit>();
         //height should be constant across all. COL[] should be as well
         int splashCount = Physics.OverlapBoxNonAlloc(position + direction.normalized * length / 2, new Vector3(width / 2, 8f, length / 2),
-                                                    col, Quaternion.LookRotation(direction, Vector3.up));
+                                                    col, Quaternion.LookRotation(direction, Vector3.up), LayerLibrary.unitLayer);
 
         for (int i = 0; i < splashCount; i++)
         {

@@ -144,6 +144,7 @@ public class LevelEditor : UIPage
     {
         if (!currentLevel.layers[(int)currentLayer].ContainsKey(currentPos))
             return;
+        optionsDialog.gameObject.SetActive(false);
         currentLevel.RemoveBlock(currentPos, currentLayer);
     }
     

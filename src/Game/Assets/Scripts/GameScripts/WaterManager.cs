@@ -45,6 +45,10 @@ public class WaterManager : MonoBehaviour
     // Unload the water
     public void UnloadWater()
     {
+        if (waterObjects == null)
+        {
+            return;
+        }
         for (int i = 0; i < waterObjects.Length; i++)
         {
             waterObjects[i].Recycle();

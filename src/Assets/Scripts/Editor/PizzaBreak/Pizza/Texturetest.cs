@@ -9,7 +9,7 @@ public class TextureTest : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        texture = (Texture2D)Instantiate(mr.material.mainTexture);
+        texture = (Texture2D)Instantiate(mr.sharedMaterial.mainTexture);
         Debug.Log(texture.name);
         Debug.Log(texture.format);
         Debug.Log(texture.mipmapCount);
@@ -40,5 +40,10 @@ public class TextureTest : MonoBehaviour
     void Update()
     {
 
+    }
+
+    void OnDestroy()
+    {
+        Destroy(texture);
     }
 }

@@ -501,7 +501,7 @@ public class TextureBlending
 
     private static int TilingGetEdgeTileX(int tileX, int tileY, Direction8.Axis axis)
     {
-        if(axis == Direction8.Axis.Horizontal)
+        if(axis == Direction8.Axis.Vertical)
         {
             return tileX;
         }
