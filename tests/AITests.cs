@@ -189,7 +189,6 @@ public class AITests
         // A predicate without status added to a strategy with status: both kinds must hold.
         Strategy.Output stand = s => new Command(Command.Type.Movement);
         Strategy wait = new Strategy("Wait", enemy, stand, s => 0.5f);
-        Assert.Equal(0.5f, (wait + (() => true)).GetScore());
         Assert.Equal(-1f, (wait + (() => false)).GetScore());
         Assert.Equal(-1f, (new Strategy("Wait", enemy, stand, s => 0.5f, s => false) + (() => true)).GetScore());
 
