@@ -5,9 +5,9 @@ public class PeachAI
     private static bool PlayerInChargedRange(ActionUnit caster)
     {
         float dist = Vector3.Distance(Main.player.Get2DPosition(), caster.Get2DPosition());
-        bool notInRange = dist > Peach.AIPrimaryRange;
-        notInRange &= dist < Peach.AIPrimaryChargedRange;
-        return notInRange;
+        bool inChargedRange = dist > Peach.AIPrimaryRange;
+        inChargedRange &= dist < Peach.AIPrimaryChargedRange;
+        return inChargedRange;
     }
 
     private static Command PrimaryCombo(ActionUnit caster)
@@ -31,14 +31,14 @@ public class PeachAI
     public static InputSource CreateAIHelper(ActionUnit caster, PeachAI.Type type)
     {
         // Peach
-        Strategy attack = new Strategy
+        Strategy wait = new Strategy
         (
             "Wait",
             caster,
             (status) => CommandLibrary.Wait(),
             (status) => ScoreLibrary.WaitScore(status, 0.433f, 0.1f, 0.033f)
         );
-        Strategy attack2 = new Strategy
+        Strategy attack = new Strategy
         (
             "Attack",
             () => CommandLibrary.Attack(caster),
@@ -46,15 +46,15 @@ public class PeachAI
             () => AIConditionLibrary.CanAttack(caster, Peach.AIPrimaryRange, Peach.primaryMoveDistance, -Peach.primaryMoveDistance),
             () => !caster.CanPrimaryCombo()
         );
-        Strategy attack3 = (attack2 ^
+        Strategy conservativeAttack = (attack ^
         (
             () => ScoreLibrary.ConservativeAttackScore(caster, 0.5f)
         ));
-        Strategy attack4 = (attack2 ^
+        Strategy leadingAttack = (attack ^
         (
             () => CommandLibrary.LeadingAttack(caster, Peach.primaryChannelTime, false)
         ));
-        Strategy attack5 = (attack2 ^
+        Strategy leadingAttack2 = (attack ^
         (
             () => CommandLibrary.LeadingAttack(caster, Peach.primaryChannelTime, false)
         ));
@@ -70,14 +70,14 @@ public class PeachAI
             () => AIConditionLibrary.HoldingIsCharging(caster)
         );
 
-        Strategy parrier = new Strategy
+        Strategy parry = new Strategy
         (
             "Parry",
             () => CommandLibrary.Parry(caster),
             () => ScoreLibrary.ParryScore(caster, 0.8f, -1f),
             () => AIConditionLibrary.CanParry(caster)
         );
-        Strategy parrier2 = (parrier ^
+        Strategy advancedParry = (parry ^
         (
             () => ScoreLibrary.AdvancedParryScore(caster, 0.8f, -1f)
         ));
@@ -125,75 +125,75 @@ public class PeachAI
 
         Strategy moveToPlayer = new Strategy("MoveToPlayer", caster, (status) => CommandLibrary.MoveToPlayer(status), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
         Strategy stayAtRange = new Strategy("StayAtRange", caster, (status) => CommandLibrary.StayAtRange(status, 3.75f), (status) => ScoreLibrary.StayAtRangeScore(status, 0.4f));
-        Strategy stayAtRange2 = new Strategy("StayAtRangeMain", caster, (status) => CommandLibrary.StayAtRange(status, 4f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
-        Strategy stayAtRange3 = new Strategy("StayAtRangeFurther", caster, (status) => CommandLibrary.StayAtRange(status, 6.5f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
+        Strategy stayAtRangeMain = new Strategy("StayAtRangeMain", caster, (status) => CommandLibrary.StayAtRange(status, 4f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
+        Strategy stayAtRangeFurther = new Strategy("StayAtRangeFurther", caster, (status) => CommandLibrary.StayAtRange(status, 6.5f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
 
         switch(type)
         {
             default: return new Behavior
             (
-                attack2,
+                attack,
                 moveToPlayer,
                 StrategyLibrary.AlwaysHoldAttack(caster)
             );
             case PeachAI.Type.Basic: return new Behavior
             (
-                attack2,
+                attack,
                 moveToPlayer,
                 stayAtRange,
                 StrategyLibrary.AlwaysHoldAttackHalf(caster)
             );
             case PeachAI.Type.Charger: return new Behavior
             (
-                attack4,
+                leadingAttack,
                 stayAtRange,
                 StrategyLibrary.AlwaysHoldAttackThird(caster),
                 rushDown,
-                parrier
+                parry
             );
             case PeachAI.Type.Thrower: return new Behavior
             (
-                attack4,
+                leadingAttack,
                 stayAtRange,
                 StrategyLibrary.AlwaysHoldAttackThird(caster),
                 thrower
             );
             case PeachAI.Type.Banger: return new Behavior
             (
-                attack4,
+                leadingAttack,
                 stayAtRange,
                 StrategyLibrary.HoldAttack(caster),
                 bam
             );
             case PeachAI.Type.Knight: return new Behavior
             (
-                attack5,
+                leadingAttack2,
                 stayAtRange,
                 StrategyLibrary.HoldAttackShorter(caster),
                 rushDown,
-                parrier2,
+                advancedParry,
                 addressCharged,
                 bam
             );
             case PeachAI.Type.Hoplite: return new Behavior
             (
-                attack5,
+                leadingAttack2,
                 stayAtRange,
                 StrategyLibrary.HoldAttackShorter(caster),
                 thrower,
-                parrier2,
+                advancedParry,
                 bam
             );
             case PeachAI.Type.Wrestler: return new Behavior
             (
-                attack5,
+                leadingAttack2,
                 stayAtRange,
                 StrategyLibrary.HoldAttackShorter(caster),
                 addressCharged,
                 rushDown,
                 squelcher,
-                parrier2,
-                attack
+                advancedParry,
+                wait
             );
             //Peach: Dead
             case PeachAI.Type.Dead: return new DummyInput();

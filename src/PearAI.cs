@@ -92,13 +92,10 @@ public class PearAI
     {
         if (caster.SecondaryAction.Ready())
         {
-            bool _;
-            Vector3 offset = TargetLibrary.TargetSecondaryForBackstab(caster, 2f);
+            Vector3 backstabTarget = TargetLibrary.TargetSecondaryForBackstab(caster, 2f);
             int circleCheck = 5;
 
-            Vector3 direction = TargetLibrary.TryDirections(caster, offset, circleCheck, 8f, out _);
-
-            return new Command(Command.Type.Secondary, direction);
+            return new Command(Command.Type.Secondary, TargetLibrary.TryDirections(caster, backstabTarget, circleCheck, 8f, out _));
         }
         else
         {
@@ -130,7 +127,7 @@ public class PearAI
             () => AIConditionLibrary.CanAttack(caster, 5f, Pear.primaryTravelDistance),
             () => !caster.CanPrimaryCombo()
         );
-        Strategy attack2 = new Strategy
+        Strategy conservativeAttack = new Strategy
         (
             "CAttack",
             () => CommandLibrary.Attack(caster),
@@ -138,7 +135,7 @@ public class PearAI
             () => AIConditionLibrary.CanAttack(caster, 5f, Pear.primaryTravelDistance),
             () => !caster.CanPrimaryCombo()
         );
-        Strategy attack3 = new Strategy
+        Strategy leadingAttack = new Strategy
         (
             "LeadingAttack",
             () => CommandLibrary.LeadingAttack(caster, Pear.primaryChannelTime, false),
@@ -170,7 +167,7 @@ public class PearAI
             () => !caster.CanSecondaryCombo() && !caster.CanSecondaryChargedCombo()
         );
         Strategy alwaysDefensiveSecondary = new Strategy("AlwaysSecondary", () => DefensiveSecondary(), () => 0.4f, () => !caster.CanSecondaryCombo() && !caster.CanSecondaryChargedCombo(), () => SecondaryIsAvailableAndSafe(caster, Main.player.Get2DPosition()));
-        Strategy alwaysDefensiveSecondary2 = new Strategy("AlwaysSecondary", () => SniperSecondary(caster), () => 0.4f, () => !caster.CanSecondaryCombo() && !caster.CanSecondaryChargedCombo(), () => SecondaryIsAvailableAndSafe(caster, Main.player.Get2DPosition()));
+        Strategy alwaysSniperSecondary = new Strategy("AlwaysSecondary", () => SniperSecondary(caster), () => 0.4f, () => !caster.CanSecondaryCombo() && !caster.CanSecondaryChargedCombo(), () => SecondaryIsAvailableAndSafe(caster, Main.player.Get2DPosition()));
 
         Strategy flanker = new Strategy
         (
@@ -211,8 +208,8 @@ public class PearAI
 
         Strategy moveToPlayer = new Strategy("MoveToPlayer", caster, (status) => CommandLibrary.MoveToPlayer(status), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
         Strategy stayAtRange = new Strategy("StayAtRange", caster, (status) => CommandLibrary.StayAtRange(status, 5f), (status) => ScoreLibrary.StayAtRangeScore(status, 0.2f));
-        Strategy stayAtRange2 = new Strategy("StayAtRangeMain", caster, (status) => CommandLibrary.StayAtRange(status, 4f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
-        Strategy stayAtRange3 = new Strategy("StayAtRangeFurther", caster, (status) => CommandLibrary.StayAtRange(status, 6f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
+        Strategy stayAtRangeMain = new Strategy("StayAtRangeMain", caster, (status) => CommandLibrary.StayAtRange(status, 4f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
+        Strategy stayAtRangeFurther = new Strategy("StayAtRangeFurther", caster, (status) => CommandLibrary.StayAtRange(status, 6f), (status) => ScoreLibrary.MoveToPlayerScore(status, 0.66f, 8f));
 
         switch (type)
         {
@@ -235,7 +232,7 @@ public class PearAI
             );
             case PearAI.Type.Aggressive: return new Behavior
             (
-                attack3,
+                leadingAttack,
                 moveToPlayer,
                 aggressiveSecondaryCombo,
                 StrategyLibrary.AlwaysHoldAttackThird(caster)
@@ -243,7 +240,7 @@ public class PearAI
             case PearAI.Type.Defensive: return new Behavior
             (
                 attack,
-                stayAtRange2,
+                stayAtRangeMain,
                 defensiveSecondary,
                 StrategyLibrary.HoldAttack(caster)
             );
@@ -257,24 +254,24 @@ public class PearAI
             );
             case PearAI.Type.Followup: return new Behavior
             (
-                attack3,
-                stayAtRange3,
+                leadingAttack,
+                stayAtRangeFurther,
                 followupSecondaryCombo,
                 defensiveSecondary,
                 swingingHoldAttack
             );
             case PearAI.Type.Sniper: return new Behavior
             (
-                attack3,
-                stayAtRange3,
-                alwaysDefensiveSecondary2,
+                leadingAttack,
+                stayAtRangeFurther,
+                alwaysSniperSecondary,
                 swingingHoldAttack,
                 secondaryChargedCombo
             );
             //Pear: Flanker !!!EXPERIMENTAL!!!
             case PearAI.Type.Flanker: return new Behavior
             (
-                attack3,
+                leadingAttack,
                 moveToPlayer,
                 stayAtRange,
                 swingingHoldAttack,

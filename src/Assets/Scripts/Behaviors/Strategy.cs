@@ -8,15 +8,15 @@ public class Strategy
 
     private Output function;
 
-    private NoStatusOutput otherFunction;
+    private NoStatusOutput noStatusFunction;
 
     private Score score;
 
-    private NoStatusScore otherScore;
+    private NoStatusScore noStatusScore;
 
     private AIPredicate[] predicates;
 
-    private NoStatusPredicate[] otherPredicates;
+    private NoStatusPredicate[] noStatusPredicates;
 
     public Strategy(string name, AIStatus status, Output function, Score score, params AIPredicate[] predicates)
     {
@@ -34,45 +34,45 @@ public class Strategy
         function = otherStrategy.function;
         score = otherStrategy.score;
         predicates = otherStrategy.predicates;
-        otherFunction = otherStrategy.otherFunction;
-        otherScore = otherStrategy.otherScore;
-        otherPredicates = otherStrategy.otherPredicates;
+        noStatusFunction = otherStrategy.noStatusFunction;
+        noStatusScore = otherStrategy.noStatusScore;
+        noStatusPredicates = otherStrategy.noStatusPredicates;
     }
 
     public Strategy(string name, NoStatusOutput function, NoStatusScore score, params NoStatusPredicate[] predicate)
     {
         this.name = name;
-        otherFunction = function;
+        noStatusFunction = function;
         status = null;
-        otherScore = score;
-        otherPredicates = predicate;
+        noStatusScore = score;
+        noStatusPredicates = predicate;
     }
 
     public static Strategy operator +(Strategy A, NoStatusPredicate pred)
     {
         Strategy B = new Strategy(A);
-        B.otherPredicates = B.otherPredicates ?? new NoStatusPredicate[0];
-        NoStatusPredicate[] array = new NoStatusPredicate[B.otherPredicates.Length + 1];
-        for (int i = 0; i < B.otherPredicates.Length; i++)
+        B.noStatusPredicates = B.noStatusPredicates ?? new NoStatusPredicate[0];
+        NoStatusPredicate[] array = new NoStatusPredicate[B.noStatusPredicates.Length + 1];
+        for (int i = 0; i < B.noStatusPredicates.Length; i++)
         {
-            array[i] = B.otherPredicates[i];
+            array[i] = B.noStatusPredicates[i];
         }
-        array[B.otherPredicates.Length] = pred;
-        B.otherPredicates = array;
+        array[B.noStatusPredicates.Length] = pred;
+        B.noStatusPredicates = array;
         return B;
     }
 
     public static Strategy operator ^(Strategy A, NoStatusOutput O)
     {
         Strategy strategy = new Strategy(A);
-        strategy.otherFunction = O;
+        strategy.noStatusFunction = O;
         return strategy;
     }
 
     public static Strategy operator ^(Strategy A, NoStatusScore S)
     {
         Strategy strategy = new Strategy(A);
-        strategy.otherScore = S;
+        strategy.noStatusScore = S;
         return strategy;
     }
 
@@ -92,23 +92,23 @@ public class Strategy
 
     public Command GetOutput()
     {
-        if (otherFunction != null)
+        if (noStatusFunction != null)
         {
-            return otherFunction();
+            return noStatusFunction();
         }
         return function(status);
     }
 
     public float GetScore()
     {
-        bool flag = true;
-        if (otherPredicates != null)
+        bool predicatesHold = true;
+        if (noStatusPredicates != null)
         {
-            for (int i = 0; i < otherPredicates.Length; i++)
+            for (int i = 0; i < noStatusPredicates.Length; i++)
             {
-                if (!otherPredicates[i]())
+                if (!noStatusPredicates[i]())
                 {
-                    flag = false;
+                    predicatesHold = false;
                 }
             }
         }
@@ -118,17 +118,17 @@ public class Strategy
             {
                 if (!predicates[j](status))
                 {
-                    flag = false;
+                    predicatesHold = false;
                 }
             }
         }
-        if (!flag)
+        if (!predicatesHold)
         {
             return -1f;
         }
-        if (otherScore != null)
+        if (noStatusScore != null)
         {
-            return otherScore();
+            return noStatusScore();
         }
         return score(status);
     }

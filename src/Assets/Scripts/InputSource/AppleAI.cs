@@ -18,16 +18,12 @@ public class AppleAI
 
     private static Command DefensiveSecondary(Unit caster)
     {
-        bool outOfRange = false;
-        Vector3 output = TargetLibrary.TryDirections(caster, TargetLibrary.TargetAwayFromPlayer(caster, 0.1f), 5, Apple.secondaryTravelDistance, out outOfRange);
-        return new Command(Command.Type.Secondary, output);
+        return new Command(Command.Type.Secondary, TargetLibrary.TryDirections(caster, TargetLibrary.TargetAwayFromPlayer(caster, 0.1f), 5, Apple.secondaryTravelDistance, out _));
     }
 
     private static Command FakeoutSecondary(Unit caster)
     {
-        bool outOfRange = false;
-        Vector3 output = TargetLibrary.TryDirections(caster, TargetLibrary.TargetSecondaryForBackstab(caster, 2f), 5, Apple.secondaryTravelDistance, out outOfRange);
-        return new Command(Command.Type.Secondary, output);
+        return new Command(Command.Type.Secondary, TargetLibrary.TryDirections(caster, TargetLibrary.TargetSecondaryForBackstab(caster, 2f), 5, Apple.secondaryTravelDistance, out _));
     }
 
     private static Command AggressiveSecondary(ActionUnit caster)
@@ -70,41 +66,41 @@ public class AppleAI
 
     public static InputSource CreateAIHelper(ActionUnit caster, Type type)
     {
-        Strategy strategy = new Strategy("Attack", () => CommandLibrary.Attack(caster), () => ScoreLibrary.AttackScore(caster), () => AIConditionLibrary.CanAttack(caster, 5f, Apple.primaryTravelDistance), () => !caster.CanPrimaryCombo());
-        Strategy otherStrategy2 = strategy ^ (() => ScoreLibrary.ConservativeAttackScore(caster));
-        Strategy otherStrategy3 = strategy ^ (() => CommandLibrary.LeadingAttack(caster, Apple.primaryChannelTime));
-        Strategy otherStrategy4 = new Strategy("Parry", () => CommandLibrary.Parry(caster), () => ScoreLibrary.ParryScore(caster), () => AIConditionLibrary.CanParry(caster));
-        Strategy otherStrategy5 = otherStrategy4 ^ (() => ScoreLibrary.AdvancedParryScore(caster));
-        Strategy otherStrategy6 = new Strategy("RollAway", () => DefensiveSecondary(caster), () => ScoreLibrary.AvoidDangerScore(caster), () => AIConditionLibrary.CanSimpleSecondary(caster));
-        Strategy otherStrategy7 = new Strategy("AdvancedRollAway", () => DefensiveSecondary(caster), () => ScoreLibrary.AdvancedAvoidDangerScore(caster), () => caster.SecondaryAction.Ready(), () => !caster.CanSecondaryCombo() && !caster.CanSecondaryChargedCombo());
-        Strategy otherStrategy8 = new Strategy("AggressiveRollCombo", () => AggressiveSecondary(caster), () => 0.7f, () => AIConditionLibrary.CanPerformPrimaryCombo(caster), () => !caster.CanSecondaryCombo(), () => AIConditionLibrary.CanReachPlayer(caster, Apple.secondaryTravelDistance + 3f, 0f, true, true), () => AIConditionLibrary.MinDistance(caster, 5f));
-        Strategy otherStrategy9 = new Strategy("FakeoutRoll", () => FakeoutSecondary(caster), () => ScoreLibrary.AdvancedAvoidDangerScore(caster, 0.75f, 5f), () => caster.SecondaryAction.Ready());
-        Strategy otherStrategy10 = new Strategy("Followup", () => FollowupSecondary(caster), () => 0.7f, () => AIConditionLibrary.CanPerformPrimaryCombo(caster), () => !caster.CanSecondaryCombo(), () => Main.player.Stunned());
-        Strategy otherStrategy11 = new Strategy("SecondaryCombo", () => SecondaryCombo(caster), () => 0.65f, () => SecondaryComboCondition(caster), () => AIConditionLibrary.TargetWithinSweep(caster, (float)Math.PI / 18f));
-        Strategy strategy2 = new Strategy("MoveToPlayer", caster, (AIStatus status) => CommandLibrary.MoveToPlayer(status), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
-        Strategy otherStrategy12 = new Strategy("StayAtRange", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 5f), (AIStatus status) => ScoreLibrary.StayAtRangeScore(status));
-        Strategy otherStrategy13 = new Strategy("StayAtRangeMain", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 4f), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
-        Strategy otherStrategy14 = new Strategy("StayAtRangeFurther", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 6f), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
+        Strategy attack = new Strategy("Attack", () => CommandLibrary.Attack(caster), () => ScoreLibrary.AttackScore(caster), () => AIConditionLibrary.CanAttack(caster, 5f, Apple.primaryTravelDistance), () => !caster.CanPrimaryCombo());
+        Strategy conservativeAttack = attack ^ (() => ScoreLibrary.ConservativeAttackScore(caster));
+        Strategy leadingAttack = attack ^ (() => CommandLibrary.LeadingAttack(caster, Apple.primaryChannelTime));
+        Strategy parry = new Strategy("Parry", () => CommandLibrary.Parry(caster), () => ScoreLibrary.ParryScore(caster), () => AIConditionLibrary.CanParry(caster));
+        Strategy advancedParry = parry ^ (() => ScoreLibrary.AdvancedParryScore(caster));
+        Strategy rollAway = new Strategy("RollAway", () => DefensiveSecondary(caster), () => ScoreLibrary.AvoidDangerScore(caster), () => AIConditionLibrary.CanSimpleSecondary(caster));
+        Strategy advancedRollAway = new Strategy("AdvancedRollAway", () => DefensiveSecondary(caster), () => ScoreLibrary.AdvancedAvoidDangerScore(caster), () => caster.SecondaryAction.Ready(), () => !caster.CanSecondaryCombo() && !caster.CanSecondaryChargedCombo());
+        Strategy aggressiveRollCombo = new Strategy("AggressiveRollCombo", () => AggressiveSecondary(caster), () => 0.7f, () => AIConditionLibrary.CanPerformPrimaryCombo(caster), () => !caster.CanSecondaryCombo(), () => AIConditionLibrary.CanReachPlayer(caster, Apple.secondaryTravelDistance + 3f, 0f, true, true), () => AIConditionLibrary.MinDistance(caster, 5f));
+        Strategy fakeoutRoll = new Strategy("FakeoutRoll", () => FakeoutSecondary(caster), () => ScoreLibrary.AdvancedAvoidDangerScore(caster, 0.75f, 5f), () => caster.SecondaryAction.Ready());
+        Strategy followup = new Strategy("Followup", () => FollowupSecondary(caster), () => 0.7f, () => AIConditionLibrary.CanPerformPrimaryCombo(caster), () => !caster.CanSecondaryCombo(), () => Main.player.Stunned());
+        Strategy secondaryCombo = new Strategy("SecondaryCombo", () => SecondaryCombo(caster), () => 0.65f, () => SecondaryComboCondition(caster), () => AIConditionLibrary.TargetWithinSweep(caster, Mathf.PI / 18f));
+        Strategy moveToPlayer = new Strategy("MoveToPlayer", caster, (AIStatus status) => CommandLibrary.MoveToPlayer(status), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
+        Strategy stayAtRange = new Strategy("StayAtRange", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 5f), (AIStatus status) => ScoreLibrary.StayAtRangeScore(status));
+        Strategy stayAtRangeMain = new Strategy("StayAtRangeMain", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 4f), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
+        Strategy stayAtRangeFurther = new Strategy("StayAtRangeFurther", caster, (AIStatus status) => CommandLibrary.StayAtRange(status, 6f), (AIStatus status) => ScoreLibrary.MoveToPlayerScore(status));
         switch (type)
         {
             case Type.Dead:
                 return new DummyInput();
             default:
-                return new Behavior(strategy, strategy2, StrategyLibrary.AlwaysHoldAttack(caster));
+                return new Behavior(attack, moveToPlayer, StrategyLibrary.AlwaysHoldAttack(caster));
             case Type.Basic:
-                return new Behavior(strategy, strategy2, otherStrategy12, StrategyLibrary.AlwaysHoldAttackHalf(caster));
+                return new Behavior(attack, moveToPlayer, stayAtRange, StrategyLibrary.AlwaysHoldAttackHalf(caster));
             case Type.Holder:
-                return new Behavior(strategy, StrategyLibrary.HoldAttack(caster), otherStrategy13, otherStrategy6);
+                return new Behavior(attack, StrategyLibrary.HoldAttack(caster), stayAtRangeMain, rollAway);
             case Type.Aggressive:
-                return new Behavior(otherStrategy3, strategy2, otherStrategy8, StrategyLibrary.AlwaysHoldAttackThird(caster));
+                return new Behavior(leadingAttack, moveToPlayer, aggressiveRollCombo, StrategyLibrary.AlwaysHoldAttackThird(caster));
             case Type.Parry:
-                return new Behavior(otherStrategy2, strategy2, otherStrategy12, otherStrategy4, StrategyLibrary.AlwaysHoldAttackThird(caster));
+                return new Behavior(conservativeAttack, moveToPlayer, stayAtRange, parry, StrategyLibrary.AlwaysHoldAttackThird(caster));
             case Type.Beast:
-                return new Behavior(otherStrategy3, StrategyLibrary.HoldAttackShorter(caster), strategy2, otherStrategy8, otherStrategy4, otherStrategy11);
+                return new Behavior(leadingAttack, StrategyLibrary.HoldAttackShorter(caster), moveToPlayer, aggressiveRollCombo, parry, secondaryCombo);
             case Type.Followup:
-                return new Behavior(otherStrategy3, StrategyLibrary.HoldAttackShorter(caster), otherStrategy14, otherStrategy7, otherStrategy5, otherStrategy10);
+                return new Behavior(leadingAttack, StrategyLibrary.HoldAttackShorter(caster), stayAtRangeFurther, advancedRollAway, advancedParry, followup);
             case Type.Duelist:
-                return new Behavior(otherStrategy3, StrategyLibrary.HoldAttackShorter(caster), strategy2, otherStrategy12, otherStrategy9, otherStrategy5, otherStrategy11);
+                return new Behavior(leadingAttack, StrategyLibrary.HoldAttackShorter(caster), moveToPlayer, stayAtRange, fakeoutRoll, advancedParry, secondaryCombo);
         }
     }
 }

@@ -38,14 +38,14 @@ public class StrawberryAI
                                                                  () => ScoreLibrary.AttackScore(caster, 0.5f, 0.125f),
                                                                  () => !caster.CanPrimaryCombo());
 
-        Strategy primaryRange = attackStrat + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryRange, 0f, missileRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
+        Strategy rangedAttack = attackStrat + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryRange, 0f, missileRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
 
-        Strategy primaryAttack = primaryRange ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime));
+        Strategy primaryAttack = rangedAttack ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime));
         Strategy primaryAttackWithInterval = primaryAttack + (() => Main.player.PrimaryAction.GetTime(ActionStage.Type.Cooldown) > 0.5f || AIConditionLibrary.MinDistance(caster, 4f));
 
-        Strategy primaryRange2 = (attackStrat ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime))) + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryChargedRange, 0f, missileRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
+        Strategy leadingChargedRangeAttack = (attackStrat ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime))) + (() => AIConditionLibrary.CanRangedAttack(caster, Strawberry.AIPrimaryChargedRange, 0f, missileRadius: ((Strawberry)caster).carrotMissileFromPrefab.GetWallRadius()));
 
-        Strategy secondaryAttack2 = primaryRange2 ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime, true));
+        Strategy randomLeadingChargedRangeAttack = leadingChargedRangeAttack ^ (() => CommandLibrary.LeadingAttack(caster, Strawberry.primaryChannelTime, true));
 
 
 
@@ -81,7 +81,7 @@ public class StrawberryAI
                                                                        status => ScoreLibrary.MoveToPlayerScore(status, weight: 0.4f, targetValue: 10f),
                                                                        status => AIConditionLibrary.MaxDistance(caster, 4f));
 
-        Strategy stayAtRange2 = new Strategy("StayAtRangeFurther", caster, status => CommandLibrary.StayAtRange(status, Strawberry.primaryChargedRange),
+        Strategy stayAtRangeFurther = new Strategy("StayAtRangeFurther", caster, status => CommandLibrary.StayAtRange(status, Strawberry.primaryChargedRange),
                                                                             status => ScoreLibrary.MoveToPlayerScore(status, weight: 0.4f, targetValue: 12f),
                                                                             status => AIConditionLibrary.MaxDistance(caster, 4f));
 
@@ -92,21 +92,21 @@ public class StrawberryAI
             case Type.Dead:
                 return new DummyInput();
             default:
-                return new Behavior(primaryRange, stayAtRange, StrategyLibrary.AlwaysHoldAttack(caster), wait);
+                return new Behavior(rangedAttack, stayAtRange, StrategyLibrary.AlwaysHoldAttack(caster), wait);
             case Type.Basic:
-                return new Behavior(primaryRange, stayAtRange, StrategyLibrary.AlwaysHoldAttackHalf(caster), wait);
+                return new Behavior(rangedAttack, stayAtRange, StrategyLibrary.AlwaysHoldAttackHalf(caster), wait);
             case Type.Sniper:
-                return new Behavior(primaryRange2, stayAtRange2, StrategyLibrary.AlwaysHoldAttackThird(caster), chargeAttack, alwaysChargedCombo, wait);
+                return new Behavior(leadingChargedRangeAttack, stayAtRangeFurther, StrategyLibrary.AlwaysHoldAttackThird(caster), chargeAttack, alwaysChargedCombo, wait);
             case Type.Kicker:
                 return new Behavior(primaryAttack, stayAtRange, StrategyLibrary.AlwaysHoldAttackThird(caster), secondaryCombo, wait);
             case Type.Escaper:
                 return new Behavior(primaryAttackWithInterval, stayAtRange, StrategyLibrary.AlwaysHoldAttackThird(caster), parry, escapeSecondary, wait);
             case Type.Artillery:
-                return new Behavior(secondaryAttack2, stayAtRange2, chargeAttack, alwaysChargedCombo, advancedEscapeSecondary, advancedParry, wait);
+                return new Behavior(randomLeadingChargedRangeAttack, stayAtRangeFurther, chargeAttack, alwaysChargedCombo, advancedEscapeSecondary, advancedParry, wait);
             case Type.Fighter:
-                return new Behavior(secondaryAttack2, chargeAttack, stayAtRange, secondaryCombo, advancedParry, wait);
+                return new Behavior(randomLeadingChargedRangeAttack, chargeAttack, stayAtRange, secondaryCombo, advancedParry, wait);
             case Type.Ranger:
-                return new Behavior(secondaryAttack2, chargeAttack, stayAtRange2, secondaryCombo, advancedParry, advancedEscapeSecondary, primaryCombo, wait);
+                return new Behavior(randomLeadingChargedRangeAttack, chargeAttack, stayAtRangeFurther, secondaryCombo, advancedParry, advancedEscapeSecondary, primaryCombo, wait);
         }
     }
 }

@@ -4,8 +4,7 @@ using UnityEngine;
 public class AIConditionLibrary {    
 	public static bool CanAttack(ActionUnit caster, float range, float primaryTravelDistance, float readyBonusDist = 0){
 		if(caster.PrimaryAction.ReadyOrChannel()){
-			float d = Vector3.Distance(caster.Get2DPosition(), Main.player.Get2DPosition());
-			if(d < range + (caster.PrimaryAction.Ready() ? 0 : readyBonusDist)){
+			if(Vector3.Distance(caster.Get2DPosition(), Main.player.Get2DPosition()) < range + (caster.PrimaryAction.Ready() ? 0 : readyBonusDist)){
 				return CheckPrimaryTravelPath(caster, primaryTravelDistance);
 			}
 		}
@@ -20,15 +19,15 @@ public class AIConditionLibrary {
 		return true;
 	}
 	public static bool WontBeParried(ActionUnit caster){
-		return !((IGiveAIInfo) caster).CanBeParried() || !((IGiveAIInfo) Main.player).CanParry();
+		return !caster.CanBeParried() || !Main.player.CanParry();
 	}
 	public static bool CanParry(ActionUnit caster){
-		return caster.PrimaryAction.ReadyOrChannel() && ((IGiveAIInfo) caster).CanParry() && ((IGiveAIInfo) Main.player).CanBeParried() && !caster.CanPrimaryCombo();
+		return caster.PrimaryAction.ReadyOrChannel() && caster.CanParry() && Main.player.CanBeParried() && !caster.CanPrimaryCombo();
 	}
 	public static bool CanReachPlayer(ActionUnit caster, float distance, float timeHorizon = 0, bool walls = true, bool holes = false){
-		Vector3 t = Main.player.Get2DPosition();
-		t += Main.player.GetExpectedTravel(timeHorizon);
-		return Vector3.Distance(caster.transform.position, t) <= distance && (!walls || Pathing.DirectPathHasNoWalls(caster.transform.position, t, caster.GetCollisionAgent().GetColliderRadius())) && (!holes || Pathing.DirectPathHasNoHoles(caster.transform.position, t, caster.GetCollisionAgent().GetColliderRadius()));
+		Vector3 predictedPlayerPos = Main.player.Get2DPosition();
+		predictedPlayerPos += Main.player.GetExpectedTravel(timeHorizon);
+		return Vector3.Distance(caster.transform.position, predictedPlayerPos) <= distance && (!walls || Pathing.DirectPathHasNoWalls(caster.transform.position, predictedPlayerPos, caster.GetCollisionAgent().GetColliderRadius())) && (!holes || Pathing.DirectPathHasNoHoles(caster.transform.position, predictedPlayerPos, caster.GetCollisionAgent().GetColliderRadius()));
 	}
 	public static bool CanSimpleSecondary(AIStatus status){
 		return status.caster.SecondaryAction.Ready() && !status.caster.CanSecondaryCombo() && !status.caster.CanSecondaryChargedCombo();

@@ -55,10 +55,10 @@ public class CommandLibrary {
 		}
 	}
 	private static Vector3 GetStrafeVector(AIStatus status, float strafeFactor){
-		Vector3 right = (Main.player.Get2DPosition() - status.caster.Get2DPosition()).normalized;
-		Vector3 forw = Vector3.Cross(right, Vector3.up) * (Random.value < 0.5f ? 1 : 1);
+		Vector3 toPlayer = (Main.player.Get2DPosition() - status.caster.Get2DPosition()).normalized;
+		Vector3 sideways = Vector3.Cross(toPlayer, Vector3.up) * (Random.value < 0.5f ? 1 : 1);
 		bool foundStrafe;
-		Vector3 strafeVec = (TargetLibrary.TryDirections(status.caster, status.caster.Get2DPosition() + forw, 4, status.caster.speed * (1f / strafeDecayRate * strafeFactor) * 1.25f, out foundStrafe, right) - status.caster.Get2DPosition()).normalized;
+		Vector3 strafeVec = (TargetLibrary.TryDirections(status.caster, status.caster.Get2DPosition() + sideways, 4, status.caster.speed * (1f / strafeDecayRate * strafeFactor) * 1.25f, out foundStrafe, toPlayer) - status.caster.Get2DPosition()).normalized;
 		return foundStrafe ? strafeVec : Vector3.zero;
 	}
 }

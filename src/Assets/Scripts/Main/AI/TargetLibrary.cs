@@ -101,13 +101,12 @@ public class TargetLibrary {
 
 	private static float wallCacheUpdatePeriod = 0.25f;
 	private static string CheckCachedWallTargets(AIStatus status, float range){
-		string thingKey = "CachedWallTime" + range.ToString("F2");
+		string timeKey = "CachedWallTime" + range.ToString("F2");
 		string wallKey = "CachedWallTargets" + range.ToString("F2");
-		if(!status.stochasticValues.ContainsKey(thingKey) || Time.time - status.stochasticValues[thingKey] > wallCacheUpdatePeriod)
+		if(!status.stochasticValues.ContainsKey(timeKey) || Time.time - status.stochasticValues[timeKey] > wallCacheUpdatePeriod)
 		{
-			status.stochasticValues[thingKey] = Time.time;
-			Collider[] close = Physics.OverlapSphere(status.caster.Get2DPosition(), range, LayerLibrary.wallLayer);
-			status.stochasticReferences[wallKey] = close;
+			status.stochasticValues[timeKey] = Time.time;
+			status.stochasticReferences[wallKey] = Physics.OverlapSphere(status.caster.Get2DPosition(), range, LayerLibrary.wallLayer);
 		}
 		return wallKey;
 	}
