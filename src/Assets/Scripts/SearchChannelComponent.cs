@@ -6,18 +6,18 @@ public class SearchChannelComponent : AttackComponent
     private static Color beepColor = new Color(1f, 0.3f, 0.3f);
     private static float beepSpeed = 8f;
 
-    private bool startSen;
+    private bool useBeep;
     private float searchPeriod;
     private bool reset;
     private float searchWaitTime;
 
-    // startSen: the splat flashes while the channel runs.
+    // useBeep: the splat flashes while the channel runs.
     // searchPeriod: the share of the stage over which the splat fills.
     // reset: a splat still held from an earlier run is dropped for a fresh one.
     // searchWaitTime: time added to the fill, so the splat fills slower.
-    public SearchChannelComponent(ActionUnit caster, ObjectPool<Splat> splatPool, ISearchArea searchArea, bool startSen = false, float searchPeriod = 1f, bool reset = true, float searchWaitTime = 0f) : base(caster, splatPool, searchArea, 1f, true, 0f)
+    public SearchChannelComponent(ActionUnit caster, ObjectPool<Splat> splatPool, ISearchArea searchArea, bool useBeep = false, float searchPeriod = 1f, bool reset = true, float searchWaitTime = 0f) : base(caster, splatPool, searchArea, 1f, true, 0f)
     {
-        this.startSen = startSen;
+        this.useBeep = useBeep;
         this.searchPeriod = searchPeriod;
         this.reset = reset;
         this.searchWaitTime = searchWaitTime;
@@ -36,7 +36,7 @@ public class SearchChannelComponent : AttackComponent
             this.CreateSplat();
         }
 
-        if (this.startSen)
+        if (this.useBeep)
         {
             this.splat.StartFlashing(beepSpeed, beepColor);
         }
@@ -55,7 +55,7 @@ public class SearchChannelComponent : AttackComponent
 
     public override void OnFinish()
     {
-        if (this.startSen && this.splat != null)
+        if (this.useBeep && this.splat != null)
         {
             this.splat.StopFlashing();
         }

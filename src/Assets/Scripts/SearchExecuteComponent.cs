@@ -103,11 +103,11 @@ public class SearchExecuteComponent : AttackComponent
         Vector3 currentFollowTargetPos = this.follow ? this.caster.transform.position + this.offset : this.noFollowTargetPos;
 
         // Update the targets
-        List<Unit> targets = this.search.GetTargets(currentFollowTargetPos, direction, elapsedTime / maxTime);
+        List<Unit> foundTargets = this.search.GetTargets(currentFollowTargetPos, direction, elapsedTime / maxTime);
 
         // Update the targets and call any relevant impact functions.
         HashSet<Unit> validTargets = new HashSet<Unit>();
-        foreach (Unit target in targets)
+        foreach (Unit target in foundTargets)
         {
             if (this.caster.IsAgainst(target))
             {

@@ -35,7 +35,7 @@ public class SearchHoldComponent : AttackComponent
 
             if (this.caster.isPlayer)
             {
-                this.splat.ChangeFlashColor((Color)new ColorHSV(0f, 0.6f, 1f, 1f));
+                this.splat.ChangeFlashColor(new ColorHSV(0f, 0.6f, 1f, 1f));
             }
             
         }

@@ -84,7 +84,7 @@ public class Peach : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RectangularAttackSplatFull", 5),
             searchArea: new RectangularSearchArea(asparagusWidth, primaryLength),
-            startSen: true,
+            useBeep: true,
             searchPeriod: 1,
             reset: true,
             searchWaitTime: 0
@@ -195,7 +195,7 @@ public class Peach : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("CircularAttackSplat", 5),
             searchArea: new CircularSearchArea(primaryComboSlamRadius),
-            startSen: false,
+            useBeep: false,
             searchPeriod: 1,
             reset: true,
             searchWaitTime: 0
@@ -216,7 +216,7 @@ public class Peach : ActionUnit
             this,
             primaryComboOffsetDist,
             0,
-            (ActionStageNode)new ActionStage(
+            new ActionStage(
                 type: ActionStage.Type.Execute,
                 duration: primaryComboReadyTime,
                 components: new ActionComponent[] {
@@ -238,7 +238,7 @@ public class Peach : ActionUnit
                     }
                 )
             )
-            + (ActionStageNode)new ActionStage(
+            + new ActionStage(
                 type: ActionStage.Type.Execute,
                 duration: primaryComboSlamTime,
                 components: new ActionComponent[] {
@@ -247,7 +247,7 @@ public class Peach : ActionUnit
                 },
                 actionStartOnly: true
             ))
-            + (ActionStageNode)new ActionStage(
+            + new ActionStage(
                 type: ActionStage.Type.Execute,
                 duration: 0.01f,
                 components: new ActionComponent[] {
@@ -358,7 +358,7 @@ public class Peach : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RadialAttackSplat180", 5),
             searchArea: new SectorSearchArea(primaryLength + 0.5f, Mathf.PI),
-            startSen: true,
+            useBeep: true,
             searchPeriod: 1,
             reset: true,
             searchWaitTime: 0

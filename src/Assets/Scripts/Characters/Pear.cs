@@ -48,7 +48,7 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RectangularAttackSplatDark", 5),
             searchArea: new RectangularSearchArea(attackWidth, attackLength),
-            startSen: false,
+            useBeep: false,
             searchPeriod: 0.2f
         );
         SearchHoldComponent holdComponent = new SearchHoldComponent(
@@ -69,7 +69,7 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("RectangularAttackSplat", 5),
             searchArea: new RectangularSearchArea(attackWidth, attackLength),
-            startSen: true,
+            useBeep: true,
             searchPeriod: 1
         );
         SearchHoldComponent holdComponentCharged = new SearchHoldComponent(
@@ -80,7 +80,7 @@ public class Pear : ActionUnit
             B: new DamageEffect(new DamageEffect.Push(0), 1),
             A: new DamageEffect(new DamageEffect.Push(0), 2, DamageEffect.DamageVisualType.Squish),
             P: (source, target, abilityLocation, targetLocation) => {
-                return primaryTargetTracker.HasTarget((ActionComponent)primaryWeakExecuteComponent, target);
+                return primaryTargetTracker.HasTarget(primaryWeakExecuteComponent, target);
             }
         );
         ActionComponent primaryChargedExecuteComponent = new SearchExecuteComponent(
@@ -292,7 +292,7 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("CircularAttackSplat", 5),
             searchArea: new CircularSearchArea(secondaryComboRadius / 2),
-            startSen: false,
+            useBeep: false,
             searchPeriod: 1,
             reset: false,
             searchWaitTime: 0
@@ -301,7 +301,7 @@ public class Pear : ActionUnit
             caster: this,
             splatPool: new ObjectPool<Splat>("CircularAttackSplatDark", 5),
             searchArea: new CircularSearchArea(secondaryComboRadius),
-            startSen: false,
+            useBeep: false,
             searchPeriod: 1,
             reset: false,
             searchWaitTime: 0

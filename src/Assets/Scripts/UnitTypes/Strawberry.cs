@@ -150,7 +150,7 @@ public class Strawberry : ActionUnit
             secondaryComboAttackTime, 0f);
         MoveComponent secondaryComboBackUpMoveComponent = new MoveComponent(this, -secondaryComboJumpLength/secondaryComboJumpTime, 
             secondaryComboJumpTime, 0f);
-        JumpComponent secondaryCombojumpComponent = new JumpComponent(this, 3f);
+        JumpComponent secondaryComboJumpComponent = new JumpComponent(this, 3f);
         ActionComponent secondaryComboInvulnerabilityComponent = new AddInvulnerabilityComponent(this, secondaryComboJumpTime);
         AnimationTriggerComponent secondaryComboChannelAnimation = new AnimationTriggerComponent(this, "SecondaryComboChannel", true);
         AnimationTriggerComponent secondaryComboAttackAnimation = new AnimationTriggerComponent(this, "SecondaryComboAttack", true);
@@ -160,7 +160,7 @@ public class Strawberry : ActionUnit
         AnimationTriggerComponent secondaryComboUnJumpAnimation = new AnimationTriggerComponent(this, "SecondaryComboJump", false);
         DisablePivotsComponent secondaryComboDisablePivots = new DisablePivotsComponent(this, secondaryComboJumpTime);
         ActionStage secondaryComboJump = new ActionStage(ActionStage.Type.Execute, secondaryComboJumpTime, new ActionComponent[] { secondaryComboInvulnerabilityComponent,
-            secondaryComboBackUpMoveComponent, secondaryCombojumpComponent, secondaryComboJumpAnimation, secondaryComboUnJumpAnimation, secondaryComboDisablePivots });
+            secondaryComboBackUpMoveComponent, secondaryComboJumpComponent, secondaryComboJumpAnimation, secondaryComboUnJumpAnimation, secondaryComboDisablePivots });
         SecondaryCombo = new Action(this, secondaryComboOffsetDist, 0f, new ActionStage(ActionStage.Type.Execute, secondaryComboChannelTime,
             new ActionComponent[] { secondaryComboSearchChannelComponent, secondaryComboChannelAnimation })
             + (new ActionStage(ActionStage.Type.Execute, secondaryComboAttackTime, new ActionComponent[] { secondaryComboExecuteComponent,

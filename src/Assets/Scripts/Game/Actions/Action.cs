@@ -32,10 +32,10 @@ public class Action
 
     public Action(ActionUnit caster, float offsetDist, float rotationAngleDegrees, params ActionStage[] stages)
     {
-        ActionStageNode rootStage = (ActionStageNode)stages[stages.Length - 1];
+        ActionStageNode rootStage = stages[stages.Length - 1];
         for (int i = stages.Length - 2; i >= 0; i--)
         {
-            rootStage = ((ActionStageNode)stages[i]) + rootStage;
+            rootStage = stages[i] + rootStage;
         }
 
         Initialize(caster, offsetDist, rotationAngleDegrees, rootStage);
@@ -58,11 +58,11 @@ public class Action
         {
             if (rootStage.stage.type == ActionStage.Type.Normal)
             {
-                rootStage = ~rootStage + (((ActionStageNode)new ActionStage(ActionStage.Type.Ready, 0f, null)) + rootStage.children[0]);
+                rootStage = ~rootStage + (new ActionStage(ActionStage.Type.Ready, 0f, null) + rootStage.children[0]);
             }
             else
             {
-                rootStage = ((ActionStageNode)new ActionStage(ActionStage.Type.Ready, 0f, null)) + rootStage;
+                rootStage = new ActionStage(ActionStage.Type.Ready, 0f, null) + rootStage;
             }
         }
 

@@ -94,8 +94,8 @@ public class DamageEffect : ActionEffect
         Vector3 direction = Vector3.zero;
         if (push.type == PushType.Radial)
         {
-            Vector3 temp = (target.transform.position - abilityLocation);
-            direction = new Vector3(temp.x, 0f, temp.z).normalized;
+            Vector3 toTarget = target.transform.position - abilityLocation;
+            direction = new Vector3(toTarget.x, 0f, toTarget.z).normalized;
         }
         else
         {

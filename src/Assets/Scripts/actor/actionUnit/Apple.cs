@@ -23,7 +23,7 @@ public class Apple : ActionUnit
         
         AnimationTriggerComponent walkAnimation = new AnimationTriggerComponent(this, "Walk", false);
         AnimationTriggerComponent idleAnimation = new AnimationTriggerComponent(this, "Idle", false, primaryTravelTime);
-        SearchChannelComponent searchChannelComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("AppleAttackSplat"), new SectorSearchArea(attackRadius, Mathf.Deg2Rad * degs), startSen: true, searchPeriod: 1f, reset: true);
+        SearchChannelComponent searchChannelComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("AppleAttackSplat"), new SectorSearchArea(attackRadius, Mathf.Deg2Rad * degs), useBeep: true, searchPeriod: 1f, reset: true);
         SearchHoldComponent searchHoldComponent = new SearchHoldComponent(searchChannelComponent, false);
         SearchExecuteComponent executeComponent = new SearchExecuteComponent(searchHoldComponent, null, recycleOnFinish: false, type: SearchExecuteComponent.Type.Fixed);
         AnimationTriggerComponent readyAnimation = new AnimationTriggerComponent(this, "Ready", toggle: true);
@@ -65,7 +65,7 @@ public class Apple : ActionUnit
 
         primaryChargedMoveComponent = new MoveComponent(this, primaryChargedTravelSpeed, primaryChargedTravelTime);
         ActionComponent primaryChargeReadyAnimation = new AnimationTriggerComponent(this, "ChargedReady", toggle: true);
-        AttackComponent primaryChargedSearchComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("AppleKnockupSplat"), new SectorSearchArea(chargedAttackRadius, Mathf.Deg2Rad * chargedDegs), startSen: false, searchPeriod: 1f, reset: true, searchWaitTime: 10.75f);
+        AttackComponent primaryChargedSearchComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("AppleKnockupSplat"), new SectorSearchArea(chargedAttackRadius, Mathf.Deg2Rad * chargedDegs), useBeep: false, searchPeriod: 1f, reset: true, searchWaitTime: 10.75f);
         ActionComponent primaryChargedAttackComponent = new SearchExecuteComponent(primaryChargedSearchComponent, new DamageEffect(0, 1, DamageEffect.DamageVisualType.Knockup),
             advanceOnStart: 5);
         PrimaryChargedAction = new Action(
@@ -94,7 +94,7 @@ public class Apple : ActionUnit
         
         SearchChannelComponent stabChannelSearch = new SearchChannelComponent(this, new ObjectPool<Splat>("RectangularAttackSplat"), 
             new RectangularSearchArea(width: 0.9f, length: secondaryComboLength), 
-            startSen: false, 
+            useBeep: false, 
             searchPeriod: 1f, 
             reset: true);
 

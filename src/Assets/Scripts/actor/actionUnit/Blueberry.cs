@@ -35,7 +35,7 @@ public class Blueberry : ActionUnit
 
         SearchChannelComponent searchChannelComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("RectangularAttackSplat"), 
             new RectangularSearchArea(width: primaryWidth, length: primaryLength), 
-            startSen: true, 
+            useBeep: true, 
             searchPeriod: 1f, 
             reset: true);
 
@@ -64,7 +64,7 @@ public class Blueberry : ActionUnit
 
         SearchChannelComponent primaryChargedSearchComponent = new SearchChannelComponent(this, new ObjectPool<Splat>("RectangularAttackSplat"),
             new RectangularSearchArea(width: primaryWidth, length: primaryChargedAttackLength),
-            startSen: false,
+            useBeep: false,
             searchPeriod: 1f, 
             reset: false);
         
@@ -121,7 +121,7 @@ public class Blueberry : ActionUnit
             new RectangularSearchArea(width: primaryWidth, length: primaryLength),
             new DamageEffect(new DamageEffect.Push(17, DamageEffect.PushType.ActionFacing), 1, DamageEffect.DamageVisualType.None),
             advanceOnStart: 3);
-        ActionComponent teleporAnimation = new AnimationTriggerComponent(this, "Teleport");
+        ActionComponent teleportAnimation = new AnimationTriggerComponent(this, "Teleport");
         ActionComponent teleportFromAnimation = new AnimationTriggerComponent(this, "Teleport", true);
         ActionComponent disableComponent = new DisablePivotsComponent(this, 10000);
 
@@ -136,7 +136,7 @@ public class Blueberry : ActionUnit
             offsetDist: primaryOffsetDist,
             rotationAngleDegrees: 0,
 
-            new ActionStage(ActionStage.Type.Execute, primaryComboTeleportTime, new ActionComponent[] { teleportComponent, teleporAnimation, disableComponent }),
+            new ActionStage(ActionStage.Type.Execute, primaryComboTeleportTime, new ActionComponent[] { teleportComponent, teleportAnimation, disableComponent }),
             new ActionStage(ActionStage.Type.Execute, primaryAttackTime, new ActionComponent[] { executeSearchComponent, teleportFromAnimation, destroyEffect })
 
             );
@@ -165,7 +165,7 @@ public class Blueberry : ActionUnit
             new ActionStage(ActionStage.Type.Execute, secondaryComboTime, new ActionComponent[] { potatoSpawnComponent, potatoAnimation, trackPotato, searchExecutePotato })
             );
 
-        SearchExecuteComponent windmillAttackSearch = new SearchExecuteComponent(this,
+        SearchExecuteComponent kickAttackSearch = new SearchExecuteComponent(this,
         splatPool: new ObjectPool<Splat>("RadialAttackSplat180"),
         searchArea: new SectorSearchArea(secondaryChargedComboRadius, Mathf.PI),
         effects: new DamageEffect(new DamageEffect.Push(15, DamageEffect.PushType.Radial), 1, DamageEffect.DamageVisualType.None),
@@ -173,15 +173,15 @@ public class Blueberry : ActionUnit
 
         ActionComponent kickAnimation = new AnimationTriggerComponent(this, "Kick", toggle: true);
         ActionComponent kickAnimationBack = new AnimationTriggerComponent(this, "Kick");
-        ActionComponent disablePivotsComponent2 = new DisablePivotsComponent(this, 10000);
+        ActionComponent kickDisablePivotsComponent = new DisablePivotsComponent(this, 10000);
 
         SecondaryChargedCombo = new Action(
             caster: this,
             offsetDist: primaryOffsetDist,
             rotationAngleDegrees: 180,
 
-            new ActionStage(ActionStage.Type.Execute, secondaryChargedComboTime, new ActionComponent[] { windmillAttackSearch, kickAnimation,
-            kickAnimationBack, disablePivotsComponent2 })
+            new ActionStage(ActionStage.Type.Execute, secondaryChargedComboTime, new ActionComponent[] { kickAttackSearch, kickAnimation,
+            kickAnimationBack, kickDisablePivotsComponent })
             );
 
         

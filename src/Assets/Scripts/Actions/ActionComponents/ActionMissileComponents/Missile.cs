@@ -17,7 +17,7 @@ public class Missile : PooledObject, IParryable, IGet2DPosition, IActionEffectSo
     //Launch Tracking
     public Vector3 direction;
     public ActionUnit caster;
-    private LaunchMissileComponent parent;
+    private LaunchMissileComponent launcher;
 
     //Lerping
     [SerializeField] private float lerpTime = 1;
@@ -35,9 +35,9 @@ public class Missile : PooledObject, IParryable, IGet2DPosition, IActionEffectSo
     [SerializeField] private MissileChildCollider unitChild;
     [SerializeField] private MissileChildCollider wallChild;
 
-    public void SetProperties(ActionUnit caster, LaunchMissileComponent parent, MissileComponent[] components, float speed, float distance, bool stopOnUnits = true, bool stopOnWalls = true)
+    public void SetProperties(ActionUnit caster, LaunchMissileComponent launcher, MissileComponent[] components, float speed, float distance, bool stopOnUnits = true, bool stopOnWalls = true)
     {
-        this.parent = parent;
+        this.launcher = launcher;
         this.caster = caster;
         this.components = components;
         this.speed = speed;
@@ -227,9 +227,9 @@ public class Missile : PooledObject, IParryable, IGet2DPosition, IActionEffectSo
     {
         base.OnRecycle();
 
-        if (parent != null)
+        if (launcher != null)
         {
-            parent.InvalidateLastMissile(this);
+            launcher.InvalidateLastMissile(this);
         }
 
         if (components != null)
