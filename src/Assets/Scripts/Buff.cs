@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class Buff : System.Object
+public class Buff
 {
     public int stackCount;
     public Unit holder;
@@ -28,7 +28,7 @@ public class Buff : System.Object
     // ====================================================================================================================================================================================
     // ==================== Hooks ==================
 
-    // Hook called by holder.DealDamage with a reference to the damage being dealt on this holder.
+    // Hook called by holder.Damage with a reference to the damage being dealt on this holder.
     public virtual bool OnDamage(ref int damage, LoseScreen.TextInfo methodInfo, ActionUnit caster, IParryable parryable, Vector3 velocity, DamageEffect.DamageVisualType damageType = DamageEffect.DamageVisualType.None)
     {
         return true;

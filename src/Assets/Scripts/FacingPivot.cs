@@ -118,14 +118,14 @@ public class FacingPivot : MonoBehaviour
         // Make the perpendicular projection
         Vector3 newProjection = (Vector3.forward - axis * Vector3.Dot(Vector3.forward, axis)).normalized;
 
-        Vector3 projection2 = Quaternion.AngleAxis(angle, axis) * newProjection;
+        Vector3 newForward = Quaternion.AngleAxis(angle, axis) * newProjection;
 
         if (debug)
         {
-            Debug.Log("New forward: " + projection2);
+            Debug.Log("New forward: " + newForward);
         }
 
-        return Quaternion.LookRotation(projection2, axis);
+        return Quaternion.LookRotation(newForward, axis);
     }
 
 }

@@ -23,7 +23,7 @@ public class FacingTargetConstraint : MonoBehaviour
         for (int i = 0; i < this.transforms.Length; i++)
         {
             this.transforms[i].LookAt(this.targets[i]);
-            this.transforms[i].localScale = new Vector3(this.thicknessFactor, this.thicknessFactor, 1 * Vector3.Distance(this.transforms[i].position, this.targets[i].position) * this.lengthFactor);
+            this.transforms[i].localScale = new Vector3(this.thicknessFactor, this.thicknessFactor, Vector3.Distance(this.transforms[i].position, this.targets[i].position) * this.lengthFactor);
         }
     }
 

@@ -56,10 +56,10 @@ public class CollisionAgent
 
         for (int i = 0; i < count; i++)
         {
-            IHaveCollisionAgent baddy = col[i]?.GetComponent<IHaveCollisionAgent>();
-            if (baddy == null)
+            IHaveCollisionAgent agentHolder = col[i]?.GetComponent<IHaveCollisionAgent>();
+            if (agentHolder == null)
                 continue;
-            CollisionAgent otherAgent = baddy.GetCollisionAgent();
+            CollisionAgent otherAgent = agentHolder.GetCollisionAgent();
 
             if (otherAgent != null && otherAgent != this && otherAgent.detectCollisions)
                 currentOverlap.Push(otherAgent);
@@ -167,8 +167,7 @@ public class CollisionAgent
             }
             else
             {
-                float val = Mathf.Sign(diffDir.z) * wallRadius;
-                Vector3 thisSpacing = new Vector3(0, 0, val).normalized * (wallRadius + GetColliderRadius() - Mathf.Abs(diffVector.z));
+                Vector3 thisSpacing = new Vector3(0, 0, Mathf.Sign(diffDir.z) * wallRadius).normalized * (wallRadius + GetColliderRadius() - Mathf.Abs(diffVector.z));
 
                 maxSpacing = Mathf.Max(thisSpacing.magnitude, maxSpacing);
 
