@@ -25,7 +25,7 @@ public class TerrainObject : LevelLayerObject, BlendableTexture
     {
         if (texture == null)
         {
-            texture = (Texture2D)UnityEngine.Object.Instantiate(mr.sharedMaterial.mainTexture);
+            texture = (Texture2D)Instantiate(mr.sharedMaterial.mainTexture);
             textureID = texture.name;
             MaterialPropertyBlock block = new MaterialPropertyBlock();
             mr.GetPropertyBlock(block);
@@ -144,10 +144,10 @@ public class TerrainObject : LevelLayerObject, BlendableTexture
     public BlendableTexture GetNeighbor(Direction8.Direction dir)
     {
         var offsetVector = VectorOffsetFromDirection(dir);
-        if (!currentParent.layers[0].ContainsKey(key + offsetVector))
+        if (!currentParent.layers[(int)Level.Layer.Terrain].ContainsKey(key + offsetVector))
             return null;
 
-        var neighbor = currentParent.layers[0][key + offsetVector];
+        var neighbor = currentParent.layers[(int)Level.Layer.Terrain][key + offsetVector];
         if (!(neighbor is TerrainObject))
             return null;
 

@@ -62,10 +62,10 @@ public class WallObject : LevelLayerObject
 
     public WallObject GetNeighbor(Direction8.Direction dir) {
         Vector3Int offset = VectorOffsetFromDirection(dir);
-        if(!currentParent.layers[1].ContainsKey(key+offset)) {
+        if(!currentParent.layers[(int)Level.Layer.Walls].ContainsKey(key+offset)) {
             return null;
         }
-        LevelLayerObject o = currentParent.layers[1][key + offset];
+        LevelLayerObject o = currentParent.layers[(int)Level.Layer.Walls][key + offset];
         if (!(o is WallObject)) {
             return null;
         }

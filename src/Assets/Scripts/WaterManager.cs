@@ -98,7 +98,7 @@ public class WaterManager : MonoBehaviour
             for (int k = 0; k < 4; k++)
             {
                 waterObjects[4 * i + k] = waterPool.Give();
-                waterObjects[4*i + k].transform.position = (Vector3) waterLocations[i] + offsets[k];
+                waterObjects[4*i + k].transform.position = waterLocations[i] + offsets[k];
             }
         }
     }

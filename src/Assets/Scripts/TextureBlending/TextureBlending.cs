@@ -159,8 +159,7 @@ public class TextureBlending
                 BaseTileKey tileKey = new BaseTileKey(texture, i, j);
                 if (!baseTiles.ContainsKey(tileKey))
                 {
-                    Color[,] tile = texture.GetTextureTile(i, j);
-                    baseTiles[tileKey] = tile;
+                    baseTiles[tileKey] = texture.GetTextureTile(i, j);
                 }
             }
         }
@@ -189,8 +188,7 @@ public class TextureBlending
             BaseTileKey tileKey = new BaseTileKey(texture, tileX, tileY);
             if (!baseTiles.ContainsKey(tileKey))
             {
-                Color[,] tile = texture.GetTextureTile(tileX, tileY);
-                baseTiles[tileKey] = tile;
+                baseTiles[tileKey] = texture.GetTextureTile(tileX, tileY);
             }
             return baseTiles[tileKey];
         }
@@ -574,15 +572,13 @@ public class TextureBlending
 
     private static Color BlendColor(ColorHSV myColor, ColorHSV otherColor, int i, int j, Direction8.Direction dir, out float energy, float myEnergy = 1)
     {
-        ColorHSV result;
         energy = GetEnergy(dir, i, j);
-        float base1 = energy + myEnergy;
-        result = new ColorHSV(
-            ((myColor.h * myEnergy) + (energy * otherColor.h)) / base1,
-            ((myColor.s * myEnergy) + (energy * otherColor.s)) / base1,
-            ((myColor.v * myEnergy) + (energy * otherColor.v)) / base1,
-            ((myColor.a * myEnergy) + (energy * otherColor.a)) / base1);
-        return result;
+        float totalEnergy = energy + myEnergy;
+        return new ColorHSV(
+            ((myColor.h * myEnergy) + (energy * otherColor.h)) / totalEnergy,
+            ((myColor.s * myEnergy) + (energy * otherColor.s)) / totalEnergy,
+            ((myColor.v * myEnergy) + (energy * otherColor.v)) / totalEnergy,
+            ((myColor.a * myEnergy) + (energy * otherColor.a)) / totalEnergy);
     }
     private static Color OverlapColor(ColorHSV myColor, ColorHSV otherColor, int i, int j, Direction8.Direction dir)
     {

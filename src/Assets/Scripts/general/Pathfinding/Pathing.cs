@@ -90,7 +90,7 @@ public class Pathing : MonoBehaviour
         List<Blocker> walls = new List<Blocker>();
         List<Blocker> holes = new List<Blocker>();
         HashSet<Vector3Int> emptySpacesAdded = new HashSet<Vector3Int>();
-        foreach (LevelLayerObject L in level.layers[1].Values)
+        foreach (LevelLayerObject L in level.layers[(int)Level.Layer.Walls].Values)
         {
             foreach(Blocker B in ((WallObject)L).GetBlockers())
             {
@@ -98,7 +98,7 @@ public class Pathing : MonoBehaviour
             }
         }
 
-        foreach(Vector3Int V in level.layers[0].Keys)
+        foreach(Vector3Int V in level.layers[(int)Level.Layer.Terrain].Keys)
         {
             TryAddEmptySpaceBlocker(level, new Vector3Int(V.x + 2, V.y, V.z), holes, emptySpacesAdded);
             TryAddEmptySpaceBlocker(level, new Vector3Int(V.x - 2, V.y, V.z), holes, emptySpacesAdded);
@@ -107,9 +107,9 @@ public class Pathing : MonoBehaviour
         }
 
         Vector3Int playerPos = Vector3Int.zero;
-        foreach (Vector3Int V in level.layers[2].Keys)
+        foreach (Vector3Int V in level.layers[(int)Level.Layer.Units].Keys)
         {
-            ILevelLayerOptions L = (ILevelLayerOptions)level.layers[2][V];
+            ILevelLayerOptions L = (ILevelLayerOptions)level.layers[(int)Level.Layer.Units][V];
             if (L.GetCurrentOption() == 0)
             {
                 playerPos = V;
@@ -121,7 +121,7 @@ public class Pathing : MonoBehaviour
 
     private void TryAddEmptySpaceBlocker(Level level, Vector3Int V, List<Blocker> holes, HashSet<Vector3Int> emptySpacesAdded)
     {
-        if (level.layers[0].ContainsKey(V) == false && emptySpacesAdded.Contains(V) == false
+        if (level.layers[(int)Level.Layer.Terrain].ContainsKey(V) == false && emptySpacesAdded.Contains(V) == false
             && V.x > baseCorner.x && V.z > baseCorner.z && V.x < maxCorner.x && V.z < maxCorner.z)
         {
             emptySpacesAdded.Add(V);
@@ -518,7 +518,7 @@ public class Pathing : MonoBehaviour
 
     private void RegisterDistanceFromSideVertical(int startX, int endX, int startZ, int zStep, bool isHole)
     {
-        for (int distMultiple = 1, z = startZ + zStep; z >= 0 && z < zSize && distMultiple * pointDistance <= 3; z += zStep, distMultiple++)
+        for (int distMultiple = 1, z = startZ + zStep; z >= 0 && z < zSize && distMultiple * pointDistance <= maxRadiusSupported; z += zStep, distMultiple++)
         {
             for (int x = startX; x <= endX; x++)
             {
@@ -536,7 +536,7 @@ public class Pathing : MonoBehaviour
     }
     private void RegisterDistanceFromSideHorizontal(int startZ, int endZ, int startX, int xStep, bool isHole)
     {
-        for (int distMultiple = 1, x = startX + xStep; x >= 0 && x < xSize && distMultiple * pointDistance <= 3; x += xStep, distMultiple++)
+        for (int distMultiple = 1, x = startX + xStep; x >= 0 && x < xSize && distMultiple * pointDistance <= maxRadiusSupported; x += xStep, distMultiple++)
         {
             for (int z = startZ; z <= endZ; z++)
             {
@@ -560,7 +560,7 @@ public class Pathing : MonoBehaviour
         {
             for (int z = startZ + zStep; z >= 0 && z < zSize; z += zStep)
             {
-                if (Hypotenuse(Mathf.Abs(x - startX) * pointDistance, Mathf.Abs(z - startZ) * pointDistance) <= 3)
+                if (Hypotenuse(Mathf.Abs(x - startX) * pointDistance, Mathf.Abs(z - startZ) * pointDistance) <= maxRadiusSupported)
                 {
                     float distance = Vector3.Distance(grid[x,z].pos, grid[startX, startZ].pos);
                     grid[x, z].distToBlocked = Mathf.Min(distance, grid[x, z].distToBlocked);

@@ -8,7 +8,7 @@ public class PathingAgent
 {
     private float radius; 
     private List<PathingPoint> path = new List<PathingPoint>();
-    private int d = 15; // Performance parameter
+    private int endPointsToReplan = 15; // Performance parameter
     private float maxUpdateDelay = 0.1f;   // Avoid slaughtering performance
 
 
@@ -80,22 +80,22 @@ public class PathingAgent
         else if (TargetTooFar(GetPosition(newTarget)))
         {  // In case our path calc wasn't accurate or no longer is, due to some unit wandering into the path last second
 
-            path.RemoveRange(path.Count - Mathf.Min(path.Count, d), Mathf.Min(path.Count, d));
+            path.RemoveRange(path.Count - Mathf.Min(path.Count, endPointsToReplan), Mathf.Min(path.Count, endPointsToReplan));
 
-            HashSet<PathingPoint> blockedPoints = new HashSet<PathingPoint>(path);
-            List<PathingPoint> subPath = Pathing.instance.GetPath(GetPosition(newTarget), parent.transform.position, this.radius, blockedPoints, true);
+            HashSet<PathingPoint> remainingPathPoints = new HashSet<PathingPoint>(path);
+            List<PathingPoint> subPath = Pathing.instance.GetPath(GetPosition(newTarget), parent.transform.position, this.radius, remainingPathPoints, true);
 
             // Connecting new path back to the old one
             int i = 0;
-            bool flag = false;
+            bool foundConnection = false;
             for (i = 0; i < path.Count; i++)
                 if (path[i].Equals(subPath[0]))
                 {
-                    flag = true;
+                    foundConnection = true;
                     break;
                 }
 
-            if (flag)
+            if (foundConnection)
             {
                 //If we found a connection point, attach the subpath to it.
                 path.RemoveRange(i, path.Count - i);

@@ -98,15 +98,15 @@ public class PathingPoint
     // Utility
     private void ShuffleList(ref List<PathingPoint> list)
     {
-        var colBotherer = new List<PathingPoint>();
+        var shuffled = new List<PathingPoint>();
         while (list.Count > 0)
         {
             int p = Random.Range(0, list.Count);
             var b = list[p];
             list.RemoveAt(p);
-            colBotherer.Add(b);
+            shuffled.Add(b);
         }
-        list = colBotherer;
+        list = shuffled;
     }
 
     public void SetupNeighbors(List<PathingPoint> neighbors, List<PathingPoint> diagonalNeighbors)
@@ -147,9 +147,9 @@ public class PathingPoint
     // Silly function to calculate the distance between this point and the provided
     public float Dist(PathingPoint P)
     {
-        float x2 = Mathf.Abs(P.pos.x - pos.x); //Horizontal distance
-        float y2 = Mathf.Abs(P.pos.z - pos.z); //vertical distance
-        return Mathf.Sqrt(x2 * x2 + y2 * y2); //Distance calculated
+        float dx = Mathf.Abs(P.pos.x - pos.x); //Horizontal distance
+        float dz = Mathf.Abs(P.pos.z - pos.z); //vertical distance
+        return Mathf.Sqrt(dx * dx + dz * dz); //Distance calculated
     }
 
     /********** The awkward function described above in the general doc as PositionIsBetween() - Described Elsewhere **********/
