@@ -26,7 +26,7 @@ public class WorldRulesTests
 
     static void Add(Level level, string block, Level.Layer layer, int x, int z, bool blend)
     {
-        LevelLayerObject obj = LevelIO.GetTerrainObject(block);
+        LevelLayerObject obj = LevelIO.GetLayerObject(block);
         obj.transform.position = new Vector3(x, 0, z);
         level.AddBlock(obj, layer, blend);
     }

@@ -68,14 +68,14 @@ public class CameraFollowPlayer : OffsetBasedCamera
             return;
         }
         //rotate rotatedOffset first
-        float direction = Vector3.SignedAngle(new Vector3(rotatedOffset.x, 0, rotatedOffset.z).normalized, targetDirection, Vector3.up);
-		if (Mathf.Abs(direction) > 180) {
-			direction += -Mathf.Sign(direction)*360;
+        float angleToTarget = Vector3.SignedAngle(new Vector3(rotatedOffset.x, 0, rotatedOffset.z).normalized, targetDirection, Vector3.up);
+		if (Mathf.Abs(angleToTarget) > 180) {
+			angleToTarget += -Mathf.Sign(angleToTarget)*360;
 		}
-		float maxSpeed = 2 * rotationAcceleration * direction / rotationMaxSpeed;
+		float maxSpeed = 2 * rotationAcceleration * angleToTarget / rotationMaxSpeed;
 
 		Vector3 oldOffset = rotatedOffset;
-        rotatedOffset = Quaternion.Euler(0, Mathf.Sign(direction) * Mathf.Min(Mathf.Abs(direction), Mathf.Abs(maxSpeed)* Time.unscaledDeltaTime), 0) * rotatedOffset;
+        rotatedOffset = Quaternion.Euler(0, Mathf.Sign(angleToTarget) * Mathf.Min(Mathf.Abs(angleToTarget), Mathf.Abs(maxSpeed)* Time.unscaledDeltaTime), 0) * rotatedOffset;
         transform.position += (rotatedOffset - oldOffset);
         transform.rotation = Quaternion.LookRotation(-rotatedOffset.normalized, Vector3.up);
 

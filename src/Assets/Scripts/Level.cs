@@ -76,20 +76,20 @@ public class Level : Selectable
             if (layer == Layer.Terrain)
             {
                 // Prepare neighbors
-                (((TerrainObject)block)).PrepareForBlending(this);
+                ((TerrainObject)block).PrepareForBlending(this);
                 foreach (Vector3Int v in squareOffsets)
                     if (layers[(int)Layer.Terrain].ContainsKey(block.key + v))
                         ((TerrainObject)layers[(int)Layer.Terrain][block.key + v]).PrepareForBlending(this);
                 // Blend neighbors
-                (((TerrainObject)block)).BlendTexture();
+                ((TerrainObject)block).BlendTexture();
                 foreach (Vector3Int v in squareOffsets)
                     if (layers[(int)Layer.Terrain].ContainsKey(block.key + v))
                         ((TerrainObject)layers[(int)Layer.Terrain][block.key + v]).BlendTexture();
             }
             if (layer == Layer.Walls)
             {
-                (((WallObject)block)).PrepareForTiling(this);
-                (((WallObject)block)).Tile();
+                ((WallObject)block).PrepareForTiling(this);
+                ((WallObject)block).Tile();
                 foreach (Vector3Int v in squareOffsets)
                     if (layers[(int)Layer.Walls].ContainsKey(block.key + v))
                         ((WallObject)layers[(int)Layer.Walls][block.key + v]).Tile();
@@ -137,7 +137,7 @@ public class Level : Selectable
             Vector3Int[] keys = layers[i].Keys.ToArray();
             foreach (Vector3Int key in keys)
             {
-                LevelLayerObject block = LevelIO.GetTerrainObject(layers[i][key].name);
+                LevelLayerObject block = LevelIO.GetLayerObject(layers[i][key].name);
                 layers[i][key] = block;
                 block.transform.position = key;
                 block.key = key;
@@ -174,7 +174,7 @@ public class Level : Selectable
         Vector3Int[] keys = layers[(int)Layer.Units].Keys.ToArray();
         foreach (Vector3Int key in keys)
         {
-            LevelLayerObject block = LevelIO.GetTerrainObject(layers[(int)Layer.Units][key].name);
+            LevelLayerObject block = LevelIO.GetLayerObject(layers[(int)Layer.Units][key].name);
             layers[(int)Layer.Units][key] = block;
             block.transform.position = key;
             block.key = key;

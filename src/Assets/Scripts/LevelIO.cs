@@ -4,13 +4,13 @@ using System.Collections.Generic;
 
 public class LevelIO
 {
-    private static Dictionary<string, ObjectPool<LevelLayerObject>> terrainDict;
+    private static Dictionary<string, ObjectPool<LevelLayerObject>> layerObjectPools;
     private static Dictionary<string, TextAsset> levelAssets;
 
 
     public static void Initialize()
     {
-        terrainDict = new Dictionary<string, ObjectPool<LevelLayerObject>>();
+        layerObjectPools = new Dictionary<string, ObjectPool<LevelLayerObject>>();
     }
 
     public static Level LoadLevel(string assetName)
@@ -28,19 +28,19 @@ public class LevelIO
 
         for (int i = 0; i < System.Enum.GetNames(typeof(Level.Layer)).Length; i++)
         {
-            string in_ = reader.ReadLine();
-            if (in_.Equals("DELETED") || in_.Equals("Deleted\r")) {
+            string line = reader.ReadLine();
+            if (line.Equals("DELETED") || line.Equals("Deleted\r")) {
               return null;
             }
 
-            if (!in_.Equals("==\r") && !in_.Equals("=="))
+            if (!line.Equals("==\r") && !line.Equals("=="))
             {
-                if (!in_.Equals("\r") && !in_.Equals(""))
+                if (!line.Equals("\r") && !line.Equals(""))
                 {
-                    if (in_ != null)
+                    if (line != null)
                     {
-                        string[] strs = in_.Split('|');
-                        foreach (string s in strs)
+                        string[] layerObjects = line.Split('|');
+                        foreach (string s in layerObjects)
                         {
                             level.AddBlock(DecodeLayerObject(s, i), (Level.Layer)i, false);
                         }
@@ -49,10 +49,10 @@ public class LevelIO
             }
         }
 
-        string str = reader.ReadLine();
-        if (str != null && !str.Equals("\r") && !str.Equals(""))
+        string timesLine = reader.ReadLine();
+        if (timesLine != null && !timesLine.Equals("\r") && !timesLine.Equals(""))
         {
-            string[] times = str.Split('|');
+            string[] times = timesLine.Split('|');
 
             level.time = times.Length > 0 ? int.Parse(times[0]) : -1;
             level.goldTime = times.Length > 1 ? int.Parse(times[1]) : -1;
@@ -60,7 +60,7 @@ public class LevelIO
             level.bronzeTime = times.Length > 3 ? int.Parse(times[3]) : -1;
         }
         string timeStr = reader.ReadLine();
-        if (timeStr != null && !timeStr.Equals((string)null) && !timeStr.Equals("\r") && !timeStr.Equals(""))
+        if (timeStr != null && !timeStr.Equals(null) && !timeStr.Equals("\r") && !timeStr.Equals(""))
         {
             level.bestTime = int.Parse(timeStr);
         }
@@ -88,13 +88,13 @@ public class LevelIO
         int levelObjectLayers = System.Enum.GetNames(typeof(Level.Layer)).Length;
         for (int i = 0; i < levelObjectLayers; i++)
         {
-            string in_ = lines[i];
-            string[] layerObjects = in_.Split('|');
-            if (!in_.Equals("==\r") && !in_.Equals("=="))
+            string line = lines[i];
+            string[] layerObjects = line.Split('|');
+            if (!line.Equals("==\r") && !line.Equals("=="))
             {
-                if (!in_.Equals("\r") && !in_.Equals(""))
+                if (!line.Equals("\r") && !line.Equals(""))
                 {
-                    if (in_ != null)
+                    if (line != null)
                     {
                         foreach (string o in layerObjects)
                         {
@@ -105,10 +105,10 @@ public class LevelIO
             }
         }
 
-        string str = lines.Length > levelObjectLayers ? lines[levelObjectLayers] : null;
-        if (str != null && !str.Equals("\r") && !str.Equals(""))
+        string timesLine = lines.Length > levelObjectLayers ? lines[levelObjectLayers] : null;
+        if (timesLine != null && !timesLine.Equals("\r") && !timesLine.Equals(""))
         {
-            string[] times = str.Split('|');
+            string[] times = timesLine.Split('|');
 
             level.time = times.Length > 0 ? int.Parse(times[0]) : -1;
             level.goldTime = times.Length > 1 ? int.Parse(times[1]) : -1;
@@ -140,27 +140,27 @@ public class LevelIO
         for (int i = 0; i < level.layers.Length; i++)
         {
             int count = 0;
-            string temp = "";
+            string layerLine = "";
             foreach (LevelLayerObject o in level.layers[i].Values)
             {
-                temp += EncodeLayerObject(o, i);
+                layerLine += EncodeLayerObject(o, i);
 
                 if (count < level.layers[i].Values.Count - 1)
                 {
-                    temp += "|";
+                    layerLine += "|";
                 }
 
                 count++;
             }
 
-            if (temp.Length == 0)
+            if (layerLine.Length == 0)
             {
-                temp += "==";
+                layerLine += "==";
             }
 
-            temp += "\n";
+            layerLine += "\n";
 
-            output += temp;
+            output += layerLine;
         }
 
         output += level.time.ToString() + "|" + level.goldTime.ToString() + "|" +
@@ -201,7 +201,7 @@ public class LevelIO
     private static LevelLayerObject DecodeLayerObject(string code, int layer)
     {
         string[] codeSplit = code.Split(',');
-        LevelLayerObject obj = GetTerrainObject(codeSplit[0]);
+        LevelLayerObject obj = GetLayerObject(codeSplit[0]);
         obj.transform.position = new Vector3(int.Parse(codeSplit[1]), 0, int.Parse(codeSplit[2]));
 
         if (obj is ILevelLayerOptions)
@@ -216,15 +216,14 @@ public class LevelIO
     }
 
 
-    public static LevelLayerObject GetTerrainObject(string key)
+    public static LevelLayerObject GetLayerObject(string key)
     {
-        if (!terrainDict.ContainsKey(key))
+        if (!layerObjectPools.ContainsKey(key))
         {
-            terrainDict.Add(key, new ObjectPool<LevelLayerObject>(key, 5));
+            layerObjectPools.Add(key, new ObjectPool<LevelLayerObject>(key, 5));
         }
 
-        LevelLayerObject obj = terrainDict[key].Give();
-        return obj;
+        return layerObjectPools[key].Give();
     }
 
 
