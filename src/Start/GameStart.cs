@@ -67,7 +67,7 @@ public class GameStart
         GameObject mouseTargetObject = StartKit.Child("MouseTarget", r, Vector3.zero);
         mouseTargetObject.SetActive(false);
         SpriteRenderer targetSprite = mouseTargetObject.AddComponent<SpriteRenderer>();
-        targetSprite.sprite = StartKit.Sprite("MouseTarget", new Color(1, 1, 1));
+        targetSprite.sprite = StartKit.Sprite("MouseTarget", Color.white);
         MouseTarget mouseTarget = mouseTargetObject.AddComponent<MouseTarget>();
         StartKit.Set(mouseTarget, "sr", targetSprite);
 
@@ -85,7 +85,7 @@ public class GameStart
 
         // Debug view of the blending textures: writes a gradient into its copy of the terrain texture.
         GameObject textureTestObject = StartKit.Child("TextureTest", r, new Vector3(-20, 0, -20));
-        MeshRenderer textureTestRenderer = StartKit.Mesh(textureTestObject, StartKit.Material("TextureTest", new Color(1, 1, 1), 64));
+        MeshRenderer textureTestRenderer = StartKit.Mesh(textureTestObject, StartKit.Material("TextureTest", Color.white, 64));
         StartKit.Set(textureTestObject.AddComponent<TextureTest>(), "mr", textureTestRenderer);
 
         Canvas canvas = UIStart.Build(r, pathing, playerRing, mouseTarget, editorCamera, blockPlacementVisual, aiTrackerBar);

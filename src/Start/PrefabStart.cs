@@ -163,8 +163,7 @@ public class PrefabStart
         StartKit.Set(unit, "materials", materials);
 
         ActionText text = obj.GetComponent<ActionText>();
-        Color textColor = new Color(1, 1, 1);
-        StartKit.Set(text, "actionTextColor", textColor);
+        StartKit.Set(text, "actionTextColor", Color.white);
         StartKit.Set(text, "primaryActionString", primary);
         StartKit.Set(text, "secondaryActionString", secondary);
         StartKit.Set(text, "primaryComboString", primaryCombo);
@@ -310,7 +309,7 @@ public class PrefabStart
         {
             StartKit.Sprite(name + "Channel", color),
             StartKit.Sprite(name + "Ready", new Color(1f, 0.8f, 0.2f)),
-            StartKit.Sprite(name + "Execute", new Color(1f, 1f, 1f))
+            StartKit.Sprite(name + "Execute", Color.white)
         });
         StartKit.Set(splat, "basePhaseSprites", new Sprite[]
         {
@@ -402,7 +401,7 @@ public class PrefabStart
         GameObject obj = StartKit.Child("AITrackerBar", holder, Vector3.zero);
         RectTransform rt = obj.AddComponent<RectTransform>();
         AITrackerBar bar = obj.AddComponent<AITrackerBar>();
-        StartKit.Set(bar, "barImage", StartKit.Image("Bar", obj.transform, Vector3.zero, StartKit.Sprite("AITrackerBar", new Color(1, 1, 1)), new Color(1, 1, 1)));
+        StartKit.Set(bar, "barImage", StartKit.Image("Bar", obj.transform, Vector3.zero, StartKit.Sprite("AITrackerBar", Color.white), Color.white));
         StartKit.Set(bar, "valueText", StartKit.Text("Value", obj.transform, new Vector3(0, 20, 0), ""));
         StartKit.Set(bar, "titleText", StartKit.Text("Title", obj.transform, new Vector3(0, -20, 0), ""));
         StartKit.Set(bar, "rt", rt);

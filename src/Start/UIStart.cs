@@ -14,7 +14,7 @@ public class UIStart
     public static Canvas Build(Transform parent, Pathing pathing, PlayerRing playerRing, MouseTarget mouseTarget,
         EditorCamera editorCamera, GameObject blockPlacementVisual, GameObject aiTrackerBar)
     {
-        blank = StartKit.Sprite("UISprite", new Color(1, 1, 1));
+        blank = StartKit.Sprite("UISprite", Color.white);
         GameObject canvasObject = StartKit.Child("Canvas", parent, Vector3.zero);
         Canvas canvas = canvasObject.AddComponent<Canvas>();
         canvasObject.AddComponent<InitializeUIPages>();
@@ -195,12 +195,12 @@ public class UIStart
         Image[] front = new Image[4];
         for (int i = 0; i < 4; i++)
         {
-            backing[i] = StartKit.Image("Backing" + i, barObject.transform, new Vector3(-90 + 60 * i, 0, 0), backingOff, new Color(1, 1, 1));
-            front[i] = StartKit.Image("Charge" + i, backing[i].transform, Vector3.zero, blank, new Color(1, 1, 1));
+            backing[i] = StartKit.Image("Backing" + i, barObject.transform, new Vector3(-90 + 60 * i, 0, 0), backingOff, Color.white);
+            front[i] = StartKit.Image("Charge" + i, backing[i].transform, Vector3.zero, blank, Color.white);
             front[i].gameObject.SetActive(false);
         }
         PlayerTransferBar transferBar = barObject.AddComponent<PlayerTransferBar>();
-        StartKit.Set(transferBar, "barImage", StartKit.Image("Bar", barObject.transform, Vector3.zero, barOff, new Color(1, 1, 1)));
+        StartKit.Set(transferBar, "barImage", StartKit.Image("Bar", barObject.transform, Vector3.zero, barOff, Color.white));
         StartKit.Set(transferBar, "backingImages", backing);
         StartKit.Set(transferBar, "frontImages", front);
         StartKit.Set(transferBar, "barOffSprite", barOff);

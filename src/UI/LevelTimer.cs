@@ -37,7 +37,7 @@ public class LevelTimer : MonoBehaviour
                 timerText.color = bronzeColor;
             } else
             {
-                timerText.color = new Color(1, 1, 1, 1);
+                timerText.color = Color.white;
             }
         } else
         {

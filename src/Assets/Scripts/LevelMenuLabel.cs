@@ -12,7 +12,7 @@ public class LevelMenuLabel : PooledObject
     public void SetColor(Color newColor)
     {
         bg.color = newColor;
-        nameText.color = newColor == new Color(1,1,1) ? new Color(0,0,0) : new Color(1,1,1);
+        nameText.color = newColor == Color.white ? new Color(0,0,0) : Color.white;
     }
 
 	public void SetUIPosition(Vector3 pos)

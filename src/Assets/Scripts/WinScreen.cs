@@ -47,7 +47,7 @@ public class WinScreen : UIPage
             return LevelTimer.bronzeTimeColor;
         }
 
-        return new Color(1, 1, 1, 1);
+        return Color.white;
     }
 
     public void SetWinText(int time, Level level)

@@ -339,7 +339,7 @@ public abstract class ActionUnit : Unit, IParryable, IGiveAIInfo, IActionEffectS
             else if (CanCombo())
                 Main.mouseTarget.SetColor(new Color(0.5f, 1f, 1f));
             else 
-                Main.mouseTarget.SetColor(new Color(1f, 1f, 1f));
+                Main.mouseTarget.SetColor(Color.white);
             Main.instance.leftAbilityIcon.UpdateFill(PrimaryAction.GetTimeRatio(ActionStage.Type.Cooldown));
             Main.instance.rightAbilityIcon.UpdateFill(SecondaryAction.GetTimeRatio(ActionStage.Type.Cooldown));
         }
@@ -448,7 +448,7 @@ public abstract class ActionUnit : Unit, IParryable, IGiveAIInfo, IActionEffectS
 
     protected override void DieFromFall()
     {
-        text.SetDeathInfo("You didn't", "fall far from the tree.", new Color(1, 1, 1, 1), new Color(1, 1, 1, 1));
+        text.SetDeathInfo("You didn't", "fall far from the tree.", Color.white, Color.white);
         base.DieFromFall();
     }
 

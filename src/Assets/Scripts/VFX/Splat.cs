@@ -50,7 +50,7 @@ public class Splat : PooledObject
             if (flash == 0 || flash == 1)
                 flashDirection = -flashDirection;
 
-            ColorHSV oldColorHSV = (ColorHSV)sr.color;
+            ColorHSV oldColorHSV = sr.color;
 
             sr.color = new ColorHSV(flashColor.h, flash * flashColor.s, flashColor.v, oldColorHSV.a);
         }
@@ -84,11 +84,11 @@ public class Splat : PooledObject
         }
 
         fade = false;
-        sr.color = new Color(1, 1, 1, 1);
+        sr.color = Color.white;
 
         if (baseSr)
         {
-            baseSr.color = new Color(1, 1, 1, 1);
+            baseSr.color = Color.white;
         }
     }
 
@@ -165,7 +165,7 @@ public class Splat : PooledObject
     public void StartFlashing(float newFlashSpeed, Color newFlashColor)
     {
         flashSpeed = newFlashSpeed;
-        flashColor = (ColorHSV)newFlashColor;
+        flashColor = newFlashColor;
         flash = 0;
         flashDirection = 1;
     }
@@ -175,7 +175,7 @@ public class Splat : PooledObject
     /// </summary>
     public void ChangeFlashColor(Color newFlashColor)
     {
-        flashColor = (ColorHSV)newFlashColor;
+        flashColor = newFlashColor;
     }
 
     /// <summary>
