@@ -49,7 +49,7 @@ public static class Arena
 
 public class PlayerTests
 {
-    // Job 6: WASD moves the player's fruit along the camera's view, the mouse aims, the left button attacks (a short
+    // WASD moves the player's fruit along the camera's view, the mouse aims, the left button attacks (a short
     // hold), a longer hold charges, and the right button pressed during an attack follows it with the combo.
     [Fact]
     public void PlayerMovesAimsAttacksChargesAndCombos()
@@ -91,7 +91,7 @@ public class PlayerTests
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 
-    // Job 8: each fruit's own abilities, briefly.
+    // Each fruit's own abilities, briefly.
     [Fact]
     public void EachFruitActsAsItsActionsDefine()
     {
@@ -177,7 +177,7 @@ public class PlayerTests
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 
-    // Job 9: hits take health and squish; walls stop units.
+    // Hits take health and squish; walls stop units.
     [Fact]
     public void CombatDamagesSquishesAndWallsBlock()
     {
@@ -215,7 +215,7 @@ public class PlayerTests
         Assert.Equal("", GameDriver.Errors.ToString());
     }
 
-    // Job 10: hurting enemies fills the transfer bar; with it full, Space slows time and highlights the enemy nearest
+    // Hurting enemies fills the transfer bar; with it full, Space slows time and highlights the enemy nearest
     // the mouse; releasing Space moves control into it and the old body joins the enemies.
     [Fact]
     public void FullTransferBarMovesControlIntoTheEnemyNearestTheMouse()

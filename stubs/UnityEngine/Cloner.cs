@@ -60,11 +60,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                cc.m_GameObject = copy;
-                copy.components.Add(cc);
-                Engine.Register(cc);
-                map[c] = cc;
+                Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                componentCopy.m_GameObject = copy;
+                copy.components.Add(componentCopy);
+                Engine.Register(componentCopy);
+                map[c] = componentCopy;
             }
             foreach (Transform child in original.transform.children)
             {
