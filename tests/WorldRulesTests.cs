@@ -60,8 +60,10 @@ public class WorldRulesTests
         Assert.True(Pathing.IsPathable(new Vector3(6, 0, 6), radius));
         Assert.False(Pathing.IsPathable(new Vector3(20, 0, 4), 0));
 
-        // A straight path to a target past the grid's edge stops short of it: it is no direct path.
+        // A straight path to a target past the grid's edge stops short of it: it is no direct path. One that reaches
+        // its target is, on a diagonal too.
         Assert.True(Pathing.DirectPathHasNoWalls(new Vector3(2, 0, 4), new Vector3(8, 0, 4), radius));
+        Assert.True(Pathing.DirectPathHasNoWalls(new Vector3(8, 0, 8), new Vector3(5.07f, 0, 5.07f), radius));
         Assert.False(Pathing.DirectPathHasNoWalls(new Vector3(2, 0, 4), new Vector3(2, 0, 30), radius));
     }
 

@@ -316,7 +316,7 @@ public class Pathing : MonoBehaviour
     {
         List<PathingPoint> result = instance.GetPath(source, target, -1);
 
-        if (Vector3.Distance(result[0].pos, result[result.Count - 1].pos) < Vector3.Distance(source, target) - 2 * pointDistance)
+        if (Vector3.Distance(source, result[result.Count - 1].pos) < Vector3.Distance(source, target) - 2 * pointDistance)
         {
             return false;
         }
@@ -336,7 +336,7 @@ public class Pathing : MonoBehaviour
     {
         List<PathingPoint> result = instance.GetPath(source, target, -1);
 
-        if (Vector3.Distance(result[0].pos, result[result.Count - 1].pos) < Vector3.Distance(source, target) - 2 * pointDistance)
+        if (Vector3.Distance(source, result[result.Count - 1].pos) < Vector3.Distance(source, target) - 2 * pointDistance)
         {
             return false;
         }
@@ -356,7 +356,7 @@ public class Pathing : MonoBehaviour
     {
         List<PathingPoint> result = instance.GetPath(source, target, -1);
 
-        if (Vector3.Distance(result[0].pos, result[result.Count - 1].pos) < Vector3.Distance(source, target) - 2 * pointDistance)
+        if (Vector3.Distance(source, result[result.Count - 1].pos) < Vector3.Distance(source, target) - 2 * pointDistance)
         {
             return false;
         }
